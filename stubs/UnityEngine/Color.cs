@@ -1,0 +1,18 @@
+// Stands in for the Unity engine: Color and Color32, plain values.
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r, g, b, a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+	}
+
+	public struct Color32
+	{
+		public byte r, g, b, a;
+
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+	}
+}
