@@ -615,8 +615,8 @@ public class AIVehicle : Vehicle {
    protected void changeLane() {
     if (laneIdx == -1) return;
     
-   // In paid mode lanes 1 and 2 swap. Otherwise lane 3 goes to 4 and any other lane goes to 3.
-   if (Gamelogic.GM().trafficDir == GameMode.eTrafficDir.paid && laneIdx < 3) {
+   // In one-way traffic lanes 1 and 2 swap. Otherwise lane 3 goes to 4 and any other lane goes to 3.
+   if (Gamelogic.GM().trafficDir == TrafficGenerator.eTrafficDir.OneWay && laneIdx < 3) {
     targetLane = laneIdx == 1? 2 : 1;
     } else {
     targetLane = laneIdx == 3 ? 4 : 3;

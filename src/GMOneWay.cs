@@ -1,4 +1,3 @@
-using UnityEngine.Analytics;
 
 public class GMOneWay : GameMode
 {

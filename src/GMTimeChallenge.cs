@@ -1,4 +1,3 @@
-using UnityEngine.Analytics;
 using UnityEngine;
 using System.Collections;
 

@@ -25,10 +25,10 @@ public class GMTwoWay : GameMode
     public override bool setHiScore(int score)
     {
         int map = User.Instance.getMap();
-        if (User.Instance.getHiScorePerMap((int)eGameModes.TwoWay, map) < score)
+        if (User.Instance.getHiScorePerMap((int)eGameModes.TwoWay - 1, map) < score)
         {
-            User.Instance.setHiScorePerMap((int)eGameModes.TwoWay, map, score);
-            GameServicesManager.Instance.submitScore(Constants.getLeaderboardID((int)eGameModes.TwoWay, map), score);
+            User.Instance.setHiScorePerMap((int)eGameModes.TwoWay - 1, map, score);
+            GameServicesManager.Instance.submitScore(Constants.getLeaderboardID((int)eGameModes.TwoWay - 1, map), score);
         }
 
         // Only the overall record decides the return; the per-map record updates independently.

@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CustomizationManager;
+using static CustomizationManager;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -331,7 +331,7 @@ public class RoadGenerator : MonoBehaviour
         {
             if (actualRoads[i] != null)
             {
-                avoided += actualRoads[i].getAvoidedRoadObjects(actZ);
+                avoided += actualRoads[i].getAvoidedRoadObjects(Gamelogic.GM().LastPlayerZ);
             }
         }
         return avoided;

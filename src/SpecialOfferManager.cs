@@ -42,7 +42,7 @@ public class SpecialOfferManager
 				// Every type up to CustomItem can be picked except the slot's current type, so a
 				// regenerated offer always changes type. On the first call the slot is null and
 				// every type is eligible.
-				for(int i = 0; i <= (int)eSpecialOfferTypes.CustomItem; ++i)
+				for(int i = 0; i <= (int)eSpecialOfferTypes.CustomItems; ++i)
 				{
 					if(specialOffers[0] == null || i != specialOffers[0].type)
 					{
@@ -61,7 +61,7 @@ public class SpecialOfferManager
 			{
 				List<int> offerTypeList = new List<int>();
 				
-				for(int i = 0; i <= (int)eSpecialOfferTypes.CustomItem; ++i)
+				for(int i = 0; i <= (int)eSpecialOfferTypes.CustomItems; ++i)
 				{
 					if(specialOffers[1] == null || i != specialOffers[1].type)
 					{
@@ -216,7 +216,7 @@ public class SpecialOfferManager
 	public int getPriceBonus(eSpecialOfferTypes offer)
 	{
 		// Bonuses stack. A student with 10 and 30 active on the same type gets 50 + 10 + 30 = 90.
-		int result = User.Instance.hasBonusItem((int)BONUS_ITEM_LIST.Student) ? 50 : 0;
+		int result = User.Instance.hasBonusItem((int)StoreManager.eBonusItem.PriceCutter) ? 50 : 0;
 		
 		if(Util.isActivateNetworkConnection())
 		{

@@ -382,7 +382,7 @@ public class User {
 
         this.addVehicle(vID);
 
-        if (vclass == (int)VehicleParams.eCarClass.Parts) {
+        if (vclass == (int)VehicleParams.eVehicleClass.PREMIUM) {
             this.addVehiclePart(vID, VehicleParams.vehicleParamss[vID].partsRequired);
         } else {
             this.addCash(-price);

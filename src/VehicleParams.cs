@@ -25,6 +25,23 @@ public class VehicleParams
 		OldTimer
 	}
 	
+	/// <summary>
+	/// Bonus kinds passed as targetPerk to getVehilceBonusVal and getVehilceClassBonusVal, numbered
+	/// like ePerks: 0 coins, 1 score, 2 parts.
+	/// </summary>
+	public enum eVehBonusType
+	{
+		NextPartTime = (int)ePerks.PartBonus_1
+	}
+	
+	/// <summary>
+	/// Compared with (int)vehicleClass: the fourth class holds the premium cars.
+	/// </summary>
+	public enum eVehicleClass
+	{
+		PREMIUM = (int)eCarClass.Fourth
+	}
+	
 	public int partsRequired;
 	public int price;
 	public eCarClass vehicleClass;
