@@ -153,7 +153,7 @@ public class RoadGenerator : MonoBehaviour
 
                 if (dist < tmp_m_dist)
                 {
-                    new_gen_dist -= (tmp_m_dist - dist);
+                    new_gen_dist -= Mathf.Min(tmp_m_dist - dist, actualRoads[i].length);
                 }
             }
         }
