@@ -1,9 +1,6 @@
-// Stand-in for the AdMob ad network (its SDK is not part of this project). No ad is ever loaded:
-// nothing can be shown, banners stay hidden and no video finishes, unless a test calls
-// reportFinishedVideo.
-using System;
-
-public class AdmobAd {
+// Stand-in for the AdMob ad network (its SDK is not part of this project); see AdNetwork. Banners
+// stay hidden.
+public class AdmobAd : AdNetwork {
 
 	private static AdmobAd _instance = null;
 	public static AdmobAd Instance {
@@ -16,27 +13,11 @@ public class AdmobAd {
 		}
 	}
 
-	public event Action<bool> onFinishedVideoAd;
-
-	public bool IsEnabled {
-		get { return false; }
-	}
-
-	public void init(bool debug) {
-	}
-
-	public void deInit() {
-	}
-
 	public bool canShowFullScreenAd() {
 		return false;
 	}
 
 	public void showFullScreenAd() {
-	}
-
-	public bool canShowRewardedAd() {
-		return false;
 	}
 
 	public void showRewardedAd() {
@@ -49,14 +30,5 @@ public class AdmobAd {
 	}
 
 	public void refreshBanner(bool show, bool top) {
-	}
-
-	/// <summary>
-	/// Test only: reports a finished video as the network would.
-	/// </summary>
-	public void reportFinishedVideo(bool completed) {
-		if(onFinishedVideoAd != null) {
-			onFinishedVideoAd(completed);
-		}
 	}
 }

@@ -1,8 +1,5 @@
-// Stand-in for the Chartboost ad network (its SDK is not part of this project). No ad is ever
-// loaded: nothing can be shown and no video finishes, unless a test calls reportFinishedVideo.
-using System;
-
-public class ChartBoostAd {
+// Stand-in for the Chartboost ad network (its SDK is not part of this project); see AdNetwork.
+public class ChartBoostAd : AdNetwork {
 
 	private static ChartBoostAd _instance = null;
 	public static ChartBoostAd Instance {
@@ -15,18 +12,6 @@ public class ChartBoostAd {
 		}
 	}
 
-	public event Action<bool> onFinishedVideoAd;
-
-	public bool IsEnabled {
-		get { return false; }
-	}
-
-	public void init(bool debug) {
-	}
-
-	public void deInit() {
-	}
-
 	public bool hasFullScreenAd() {
 		return false;
 	}
@@ -37,19 +22,6 @@ public class ChartBoostAd {
 	public void cacheFullScreenAd() {
 	}
 
-	public bool canShowRewardedAd() {
-		return false;
-	}
-
 	public void showRewardedVideoAd() {
-	}
-
-	/// <summary>
-	/// Test only: reports a finished video as the network would.
-	/// </summary>
-	public void reportFinishedVideo(bool completed) {
-		if(onFinishedVideoAd != null) {
-			onFinishedVideoAd(completed);
-		}
 	}
 }

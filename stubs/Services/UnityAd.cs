@@ -1,8 +1,5 @@
-// Stand-in for the Unity Ads network (its SDK is not part of this project). No ad is ever loaded:
-// nothing can be shown and no video finishes, unless a test calls reportFinishedVideo.
-using System;
-
-public class UnityAd {
+// Stand-in for the Unity Ads network (its SDK is not part of this project); see AdNetwork.
+public class UnityAd : AdNetwork {
 
 	private static UnityAd _instance = null;
 	public static UnityAd Instance {
@@ -15,18 +12,6 @@ public class UnityAd {
 		}
 	}
 
-	public event Action<bool> onFinishedVideoAd;
-
-	public bool IsEnabled {
-		get { return false; }
-	}
-
-	public void init(bool debug) {
-	}
-
-	public void deInit() {
-	}
-
 	public bool canShowVideoAd() {
 		return false;
 	}
@@ -34,19 +19,6 @@ public class UnityAd {
 	public void showVideoAd() {
 	}
 
-	public bool canShowRewardedAd() {
-		return false;
-	}
-
 	public void showRewardedAd() {
-	}
-
-	/// <summary>
-	/// Test only: reports a finished video as the network would.
-	/// </summary>
-	public void reportFinishedVideo(bool completed) {
-		if(onFinishedVideoAd != null) {
-			onFinishedVideoAd(completed);
-		}
 	}
 }
