@@ -277,6 +277,7 @@ public static class Prefabs
 				PaintJob pj = new GameObject(v + "_" + p).AddComponent<PaintJob>();
 				pj.pJob = p;
 				pj.vehicleID = v;
+				pj.mPaintJob = Resources.Load<Material>(pj.name);
 				paintJobs.Add(pj);
 			}
 		}

@@ -45,7 +45,7 @@ public class DailyBonusGUI : Popup {
 						User.Instance.addMapPart(index,1);
 						actMap++;
 						if(User.Instance.isMapUnlocked(index))
-							GUI2D.Instance.ShowVehicleRewardPopup(index);
+							GUI2D.Instance.ShowMapRewardPopup(index);
 					}	
 				}
 				// Remaining counts were read before the loop, so coins come only when nothing was

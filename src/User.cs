@@ -1036,9 +1036,9 @@ public class User {
         for (int i = 0; i < VehicleParams.vehicleParamss.Length; i++) {
             if (VehicleParams.vehicleParamss[i].partsRequired > 0)
                 continue;
-            // The price must be strictly below cash. Parts-unlocked and owned vehicles are not
-            // counted.
-            if (VehicleParams.vehicleParamss[i].price < cash && !this.isVehicleUnlocked(i)) {
+            // A car costing exactly the cash counts, as the garage sells it. Parts-unlocked and
+            // owned vehicles are not counted.
+            if (VehicleParams.vehicleParamss[i].price <= cash && !this.isVehicleUnlocked(i)) {
                 count++;
             }
         }

@@ -83,8 +83,26 @@ public abstract class GameTest : IDisposable
 	{
 		chooseStarterCar();
 		restart();
-		seconds(2f);
+		// the loading screen covers the menu until it is ready, at about 2.3 s
+		seconds(3f);
 		Assert.Equal((int)Constants.eSceneIndex.eSI_MenuScene, SceneManager.GetActiveScene().buildIndex);
+	}
+
+	/// <summary>
+	/// A returning player (after menu steps of its own, if any) picks the mode with its button and
+	/// the first map: the race is on.
+	/// </summary>
+	protected void startRace(Action<GameModeSelection> mode, Action inMenu = null)
+	{
+		startReturning();
+		if (inMenu != null) inMenu();
+		find<MainMenu>().onPlay();
+		frames(1);
+		mode(find<GameModeSelection>());
+		frames(1);
+		find<MapSelection>().onMap1();
+		seconds(2f);
+		Assert.NotNull(Gamelogic.GM());
 	}
 
 	protected static T find<T>() where T : Component
