@@ -125,7 +125,7 @@ public class Road : MonoBehaviour
 	/// </summary>
 	public void generateRoadObjectPattern(float actZ)
 	{
-		if (!canStartPattern || GameMode.DEBUG_CLEAN_ROADS) return;
+		if (GameMode.DEBUG_CLEAN_ROADS) return;
 
 		List<RoadPattern> patterns = Storage.Instance.getROPatternPrefabs(getRoadDifficulty(actZ));
 		RoadPattern pattern = Instantiate(patterns[Random.Range(0, patterns.Count)]) as RoadPattern;
