@@ -68,8 +68,8 @@ public class Road : MonoBehaviour
 	public eRoadType roadType;
 	public float length = 50.0F;
 	/// <summary>
-	/// False for pieces that hold no road object pattern; RoadGenerator keeps them out of the
-	/// first 100 units of the road.
+	/// False for pieces that may not start the road: RoadGenerator keeps them out of the first
+	/// 100 units.
 	/// </summary>
 	public bool canStartPattern = true;
 
