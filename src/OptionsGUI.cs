@@ -28,6 +28,7 @@ public class OptionsGUI : WindowGUI {
 
 	private bool soundEnabled = true;
 	private bool musicEnabled = true;
+	private bool storedMusicEnabled = true;
 
 	void Start() {
 		// Shows the app version followed by the build code in parentheses.
@@ -46,7 +47,7 @@ public class OptionsGUI : WindowGUI {
 		control = (Constants.eControl) User.Instance.ControlMethod;
 		speedMeasurement = User.Instance.SpeedMeasurement;
 		soundEnabled = User.Instance.SoundEnabled;
-		musicEnabled = User.Instance.MusicEnabled;
+		musicEnabled = storedMusicEnabled = User.Instance.MusicEnabled;
 		onGQualityChanged(gQuality);
 		OnControlChanged(control);
 		OnSpeedMesChanged(speedMeasurement);
@@ -84,7 +85,8 @@ public class OptionsGUI : WindowGUI {
 			changed = true;
 			User.Instance.SoundEnabled = soundEnabled;
 		}
-		if (User.Instance.MusicEnabled != musicEnabled) {
+		// onMusicOnOff already stores music switched on, so it is also compared with the value at opening.
+		if (User.Instance.MusicEnabled != musicEnabled || storedMusicEnabled != musicEnabled) {
 			changed = true;
 			User.Instance.MusicEnabled = musicEnabled;
 		}

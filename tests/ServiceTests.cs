@@ -135,22 +135,20 @@ public class ServiceTests : GameTest
 	public void restoreSkipsConsumables()
 	{
 		startReturning();
-		int cash = User.Instance.Cash;
 		GUI2D.Instance.MainMenuGUI.onOptions();
 		frames(1);
 		OptionsGUI options = GUI2D.Instance.OptionsGUI;
 
 		options.onRestorePurchase();
-		Assert.Null(popup());
-
-		// what the store would report
-		options.onRestorePurchaseOK("com.galnodex.small_coin_pack,com.galnodex.large_coin_pack");
 		Assert.Equal("NO ITEMS ARE AVAILABLE!", popup().desc.text);
-		Assert.Equal(cash, User.Instance.Cash);
-		Assert.False(User.Instance.isPremiumUser());
 		popup().onAccept();
 
-		options.onRestorePurchaseOK("com.galnodex.medium_coin_pack,com.galnodex.double_coins");
+		IAPManager.Instance.setPaid(true);
+		IAPManager.Instance.purchaseItem("com.galnodex.small_coin_pack");
+		IAPManager.Instance.purchaseItem("com.galnodex.double_coins");
+		popup().onAccept();
+		int cash = User.Instance.Cash;
+		options.onRestorePurchase();
 		Assert.Equal("YOUR ITEMS HAVE BEEN RESTORED!", popup().desc.text);
 		Assert.Equal(cash, User.Instance.Cash);
 		Assert.True(User.Instance.hasBonusItem((int)StoreManager.eBonusItem.x2_Coins_AfterRound));

@@ -33,7 +33,7 @@ public class SettingsTests : GameTest
 		o.onKMH();
 		o.onSoundOnOff();
 		o.onMusicOnOff();
-		// the store stand-in has nothing to restore
+		// the store stand-in has sold nothing to restore
 		o.onRestorePurchase();
 		o.onBack();
 		Assert.Equal((int)Constants.eGraphicsQuality.High, QualitySettings.GetQualityLevel());
@@ -55,6 +55,13 @@ public class SettingsTests : GameTest
 		Assert.True(active(o.controlMethod[1]) && !active(o.controlMethod[0]));
 		Assert.True(active(o.speedMeasure[0]) && !active(o.speedMeasure[1]));
 		Assert.True(active(o.soundImages[1]) && active(o.musicImages[1]));
+
+		// music switched back on alone
+		o.onMusicOnOff();
+		o.onBack();
+		restart();
+		seconds(2f);
+		Assert.True(User.Instance.MusicEnabled);
 	}
 
 	/// <summary>

@@ -1,13 +1,15 @@
 // Stand-in for the app store's billing (the store SDK is not part of this project). No product
-// price is known and every purchase answers unpaid; restoring restores nothing. Only a test may
-// make purchases paid, through setPaid.
+// price is known and every purchase answers unpaid; a restore answers with the products sold, which
+// is none. Only a test may make purchases paid, through setPaid.
 using System;
+using System.Collections.Generic;
 
 public class IAPManager {
 
 	public delegate void OnPurchaseFINISHED(string item, bool completed);
 
 	private bool paid = false;
+	private List<string> sold = new List<string>();
 
 	private static IAPManager _instance = null;
 	public static IAPManager Instance {
@@ -22,7 +24,6 @@ public class IAPManager {
 
 	public event OnPurchaseFINISHED onPurchaseFINISHED;
 
-	// Never raised here: there is no store to restore from.
 	public event Action<string> onRestorePurchaseOK;
 
 	public void init(bool debug) {
@@ -37,6 +38,7 @@ public class IAPManager {
 
 	public void purchaseItem(string productID) {
 		if(paid) {
+			sold.Add(productID);
 			Game.Instance.purchaseSucceeded(productID);
 		}
 		if(onPurchaseFINISHED != null) {
@@ -44,7 +46,13 @@ public class IAPManager {
 		}
 	}
 
+	/// <summary>
+	/// Answers with the product IDs sold so far, comma-separated; the game grants them itself.
+	/// </summary>
 	public void restorePurchases() {
+		if(onRestorePurchaseOK != null) {
+			onRestorePurchaseOK(string.Join(",", sold.ToArray()));
+		}
 	}
 
 	/// <summary>
