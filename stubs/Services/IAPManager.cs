@@ -51,7 +51,7 @@ public class IAPManager {
 	/// </summary>
 	public void restorePurchases() {
 		if(onRestorePurchaseOK != null) {
-			onRestorePurchaseOK(string.Join(",", sold.ToArray()));
+			onRestorePurchaseOK(string.Join(",", sold));
 		}
 	}
 
