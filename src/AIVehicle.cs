@@ -274,14 +274,14 @@ public class AIVehicle : Vehicle {
           } else if (laneIdx < targetLane) {
              // Starts the blinker only on the first frame for a new target; lastLaneTarget is
              // updated at the end.
-             if (lastLaneTarget != targetLane) StartCoroutine(updateIndexLights(1));
+             if (lastLaneTarget != targetLane) StartCoroutine("updateIndexLights", 1);
              // The car blinks for changeLaneTime, 1 s, before it steers.
              changeLaneTime -= Time.fixedDeltaTime;
              if (changeLaneTime <= 0.0f) {
                 turnRight(1.0f);
              }
           } else {
-            if (lastLaneTarget != targetLane) StartCoroutine(updateIndexLights(0));
+            if (lastLaneTarget != targetLane) StartCoroutine("updateIndexLights", 0);
             changeLaneTime -= Time.fixedDeltaTime;
             if (changeLaneTime <= 0.0f) {
               turnLeft(1.0f);
@@ -448,7 +448,7 @@ public class AIVehicle : Vehicle {
 					pausePhysics();
 				}
 				
-				if (!remoteVehicle.isOffialVehicle())
+				if (remoteVehicle != null && !remoteVehicle.isOffialVehicle())
 				   isSpecialSelf = true;
 		    } else {
 				 isCommonCrash = true;
@@ -460,7 +460,7 @@ public class AIVehicle : Vehicle {
            break;
         }
 		
-	     if (isSpecialSelf) {
+	     if (isSpecialSelf && remoteVehicle != null) {
 		   remoteVehicle.CanMove = false;
 		   remoteVehicle.haltVehicle();
 		   
@@ -629,6 +629,6 @@ public class AIVehicle : Vehicle {
 	if (audioTypePlaying == 1) TrafficGenerator.isRadioPlay = false;
 	StopCoroutine("updateIndexLights");
 	// A halted car blinks both lights (hazards) until it is destroyed.
-	StartCoroutine(updateIndexLights(-1));
+	StartCoroutine("updateIndexLights", -1);
   }
 }

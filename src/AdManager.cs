@@ -144,12 +144,27 @@ public class AdManager {
 					}
 				}
 				break;
+
+				case Constants.eVideoRewards.Revive: {
+					if(GUI2D.Instance.RevivePopup != null) {
+						GUI2D.Instance.RevivePopup.revive();
+					}
+				}
+				break;
 			}
 		}
 		else {
 			switch((Constants.eVideoRewards)rewardType) {
 				case Constants.eVideoRewards.DoubleDailyBonus: {
 					GUI2D.Instance.CreateInfoPopup("DAILY BONUS", Constants.COLORCODES[2] + "UNFORTUNATELY IT WAS FAILED TO DOUBLE YOUR DAILY BONUS! </color>");
+				}
+				break;
+
+				case Constants.eVideoRewards.Revive: {
+					// The revive offer counts down again.
+					if(GUI2D.Instance.RevivePopup != null) {
+						GUI2D.Instance.RevivePopup.IsCountDownEnabled = true;
+					}
 				}
 				break;
 			}

@@ -127,7 +127,8 @@ public static class Constants
 		FreeCoin,
 		DoubleDailyBonus,
 		SmallOffer,
-		LargeOffer
+		LargeOffer,
+		Revive
 	}
 
 	public enum eRewardType

@@ -215,7 +215,7 @@ public class GMTimeChallenge : GameMode
         trafficManager.clearTraffic();
 		RoadGenerator.Instance.clearRoadObjects();
 		officialCarStartTimer = 0;
-		officialCarTimer+=5;
+		officialCarTimer-=5;
 		playerVehicle.destroyCar();
 		gamelogic.StartCoroutine(headStart(true));
 	}
@@ -270,7 +270,7 @@ public class GMTimeChallenge : GameMode
             initResultsData();
             calculateScores();
 			// A failed run pays half the previous level's reward, and a failure on level 1 pays 0.
-			// Coins are credited only when this is positive.
+			// The bonuses apply only when this is positive; the collected coins are always paid.
 			int cashEarned = challengeLevel > 1 ? (int)(GameBalance.getTimeChallengeReward(challengeLevel-1) * 0.5f) : 0;
             int cEVal = collectedCoins * 3;
             if(cashEarned > 0)
@@ -322,10 +322,10 @@ public class GMTimeChallenge : GameMode
 	                Debug.Log("RESULTS - finalCashEarned: " + cEVal + " coins");
             	}
 	
-	            User.Instance.addCash(cEVal);
 	            User.Instance.DistanceToFreeVideo += distTaken;
 	            User.Instance.IngameAdSession += distTaken;
 			}
+			User.Instance.addCash(cEVal);
 			
 			User.Instance.saveData();
 			
@@ -347,15 +347,15 @@ public class GMTimeChallenge : GameMode
 	}
     private void calculateScores()
     {
-        // Adds the time-left bonus to scoreTaken itself. Example: 12.4 s on level 2 gives
-        // round(12.4*2*250) = 6200.
-        scoreTaken += (int)System.Math.Round((double)(remainingTimer * challengeLevel * 250));
+        // Adds the time-left bonus to the score, leaving scoreTaken as it is, so a second call
+        // gives the same result. Example: 12.4 s on level 2 gives round(12.4*2*250) = 6200.
+        float scoreWithTime = scoreTaken + (int)System.Math.Round((double)(remainingTimer * challengeLevel * 250));
 
 
 
         // The game-mode bonus multiplies only the time part. Example: 5000 + (40 s*10)*1.10 =
         // 5440.
-        float highScore = scoreTaken + (ingameTimeElapsed * 10)*(1 + (float)GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()]*0.01f);
+        float highScore = scoreWithTime + (ingameTimeElapsed * 10)*(1 + (float)GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()]*0.01f);
 
         
         rData.scoreVals[0] = (int)highScore;

@@ -845,7 +845,7 @@ public class GameMode {
         RoadGenerator.Instance.clearRoadObjects();
         officialCarStartTimer = 0f;
         // Cancels a pending official car and pushes the next roll 5 s later.
-        officialCarTimer += 5f;
+        officialCarTimer -= 5f;
 
         playerVehicle.destroyCar();
         gamelogic.StartCoroutine(_revive());

@@ -202,6 +202,7 @@ public class HUD : WindowGUI
         officalCarLbl.text = string.Empty;
 
         sirenaComp.gameObject.SetActive(true);
+        sirenaComp.CrossFadeAlpha(1.0f, 0.0f, false);
     }
 
     public void HideOfficalCarUI()
@@ -221,7 +222,7 @@ public class HUD : WindowGUI
         yield return new WaitForSeconds(1.0f);
 
         sirenaComp.gameObject.SetActive(false);
-        if (officalCarLbl != null) officalCarLbl.gameObject.SetActive(false);
+        if (officalCarLbl != null) Destroy(officalCarLbl.gameObject);
         officalCarLbl = null;
         Gamelogic.GM().unParentOfficialCarWarning();
     }

@@ -20,9 +20,9 @@ public class LivingObjectSpawner : MonoBehaviour
 	public void reset()
 	{
 		
-		// Random.Range(0,100) yields 0 to 99, so spawnChance 30 passes 31 of 100 values; 100
-		// always passes, and 0 still passes one.
-		base.enabled = isEnabled = Random.Range(0,100) <= spawnChance;  
+		// Random.Range(0,100) yields 0 to 99, so spawnChance 30 passes 30 of 100 values; 100
+		// always passes, and 0 never does.
+		base.enabled = isEnabled = Random.Range(0,100) < spawnChance;  
 	}
 	
 	void Update()

@@ -194,6 +194,7 @@ public class PlayerVehicle : Vehicle{
 				
 				customItems[slot - 1] = item;
 			}
+			else Destroy(item.gameObject);
 		}
 	}
 	

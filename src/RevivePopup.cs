@@ -47,7 +47,16 @@ public class RevivePopup : Popup {
 		reviveCountDownLbl.text = ((int) countDownTimer + 1) + "";
 	}
 	public void onReviveForVideoAd(){
-		showResults();
+		GUI2D.playTapSound();
+		if(AdManager.Instance.canShowRewardedVideoAd()) {
+			// The countdown waits for the video; AdManager revives when it finishes.
+			_isCountDownEnabled = false;
+			AdManager.Instance.resetVideoAdReward();
+			PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.Revive);
+			AdManager.Instance.showRewardedVideoAd();
+		} else {
+			GUI2D.Instance.CreateInfoPopup("REVIVE", "UNFORTUNATELY VIDEOAD IS NOT AVAILABLE AT THIS MOMENT. YOU SHOULD CHECK OUT YOUR INTERNET CONNECTION!");
+		}
 	}
 	public void onReviveForCash () {
 		GUI2D.playTapSound();
@@ -60,7 +69,7 @@ public class RevivePopup : Popup {
 		showResults();
 	}
 
-	private void revive () {
+	public void revive () {
 		Gamelogic.GM().revive();
 		GUI2D.Instance.CloseRevivePopup();
 	}

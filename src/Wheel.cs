@@ -34,7 +34,7 @@ public class Wheel : MonoBehaviour{
                 transform.Rotate(playerZSpeed * rotationSpeed * Time.deltaTime * rotationDir, 0, 0);
             }
             else {
-                transform.Rotate(rotationSpeed * Time.deltaTime, 0, 0);
+                transform.Rotate(rotationSpeed * Time.deltaTime * rotationDir, 0, 0);
             }
         }
 	}

@@ -84,6 +84,15 @@ public class RaceTests : GameTest
 		Engine.SetAcceleration(new Vector3(0.3f, 0f, 0f));
 		seconds(0.5f);
 		Assert.True(car.transform.position.x > x + 0.3f);
+
+		// the official car's warning, once hidden, shows again in full
+		hud.setOfficalCarArriving(car.transform.position, new Color(1f, 0f, 0f));
+		hud.HideOfficalCarUI();
+		seconds(1.1f);
+		Assert.False(hud.sirenaComp.gameObject.activeSelf);
+		hud.setOfficalCarArriving(car.transform.position, new Color(1f, 0f, 0f));
+		Assert.True(hud.sirenaComp.gameObject.activeSelf);
+		Assert.Equal(1f, hud.sirenaComp.canvasRenderer.GetAlpha());
 	}
 
 	[Fact]
@@ -161,6 +170,10 @@ public class RaceTests : GameTest
 		Assert.Equal((100 + 3 * (int)gm.getBasicIngameStats()[3]) + "o", results.rewardLbls[0].text);
 		Assert.Equal(User.Instance.Cash - cash + "o", results.rewardLbls[4].text);
 		Assert.Equal(1, User.Instance.HiStage);
+		// results worked out again score the same
+		int best = User.Instance.getHiScorePerMap(2, User.Instance.getMap());
+		gm.createResults();
+		Assert.Equal(best, User.Instance.getHiScorePerMap(2, User.Instance.getMap()));
 	}
 
 	[Fact]
@@ -168,12 +181,17 @@ public class RaceTests : GameTest
 	{
 		chooseStarterCar();
 		int cash = User.Instance.Cash;
-		seconds(35f);
+		seconds(3.5f);
+		// two coins picked up on the road: 3 each, paid as shown
+		gm.coinPickedUp();
+		gm.coinPickedUp();
+		seconds(31.5f);
 		TimeChallengeFinishGUI finish = GUI2D.Instance.TChallengeFinishGUI;
 		Assert.Contains("STAGE - 1 FAILED", finish.challengeStateLbl.text);
 		Assert.False(finish.challengeBtns[0].gameObject.activeSelf);
 		Assert.True(finish.challengeBtns[2].gameObject.activeSelf && finish.challengeBtns[3].gameObject.activeSelf);
-		Assert.Equal(cash, User.Instance.Cash);
+		Assert.Contains(">6</color> o", finish.rewardLbl[0].text);
+		Assert.Equal(cash + 6, User.Instance.Cash);
 		finish.onRestart();
 		seconds(4.5f);
 		Assert.True(gm.isIngame() && car.transform.position.z < 20f);
@@ -292,11 +310,25 @@ public class RaceTests : GameTest
 		Assert.Equal(cash - 100, User.Instance.Cash);
 		Assert.True(gm.isIngame());
 
-		// the next revive costs 200; left alone, the offer runs out into the results
+		// the next revive costs 200, or a video: none here, a popup says so and the offer stays
 		crash();
 		seconds(0.6f);
-		Assert.Equal("o200", GUI2D.Instance.RevivePopup.revivePriceLbl.text);
-		seconds(5.5f);
+		revive = GUI2D.Instance.RevivePopup;
+		Assert.Equal("o200", revive.revivePriceLbl.text);
+		revive.onReviveForVideoAd();
+		Assert.Equal("REVIVE", GUI2D.Instance.ConfirmPopUp.title.text);
+		GUI2D.Instance.ConfirmPopUp.onAccept();
+		Assert.NotNull(GUI2D.Instance.RevivePopup);
+		// a network reports the revive video finished
+		PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.Revive);
+		UnityAd.Instance.reportFinishedVideo(true);
+		Assert.Null(GUI2D.Instance.RevivePopup);
+		seconds(1f);
+		Assert.True(gm.isIngame());
+
+		// left alone, the next offer runs out into the results
+		crash();
+		seconds(6.1f);
 		Assert.Null(GUI2D.Instance.RevivePopup);
 		find<MissionResults>().onNext();
 		frames(1);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine {
 
@@ -59,6 +60,14 @@ public class MonoBehaviour : Behaviour {
 		return c;
 	}
 
+	// as in Unity, only a coroutine started by its method's name can be stopped by that name
+	public Coroutine StartCoroutine(string methodName, object value) {
+		MethodInfo m = Engine.find(GetType(), methodName, 1);
+		Coroutine c = m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, new object[] { value }));
+		if (c != null) c.methodName = methodName;
+		return c;
+	}
+
 	public void StopAllCoroutines() {
 		foreach (Coroutine c in coroutines.ToArray()) c.stop();
 	}
@@ -79,7 +88,7 @@ public sealed class WaitForSeconds : YieldInstruction {
 
 public sealed class Coroutine : YieldInstruction {
 	internal readonly MonoBehaviour owner;
-	internal readonly string methodName;
+	internal string methodName;
 	readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 	internal bool done;
 	double resumeAt = -1;
@@ -89,10 +98,6 @@ public sealed class Coroutine : YieldInstruction {
 	internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
 		this.owner = owner;
 		stack.Push(routine);
-		// an iterator method compiles to a class named "<MethodName>d__N"
-		string n = routine.GetType().Name;
-		int a = n.IndexOf('<'), b = n.IndexOf('>');
-		methodName = a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
 	}
 
 	internal bool due() {

@@ -281,8 +281,8 @@ public static class Engine {
 
 	static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-	// lifecycle methods are found by name, private and inherited ones too
-	static MethodInfo find(Type type, string name, int args) {
+	// lifecycle methods and coroutines started by name are found by name, private and inherited ones too
+	internal static MethodInfo find(Type type, string name, int args) {
 		if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
 		for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
