@@ -305,12 +305,12 @@ public class AdManager {
 		bool canShowAdMob = AdmobAd.Instance.canShowRewardedAd();
 
 		// Unity is tried first in 51 of 100 cases. Otherwise AdMob is used about 76% of the time
-		// when ready, and Chartboost is the final fallback.
+		// when ready, and always when ready and Chartboost is not; Chartboost is the final fallback.
 		if(chance <= 50) {
 			if(canShowUnity) {
 				UnityAd.Instance.showRewardedAd();
 			}
-            else if(UnityEngine.Random.Range(0, 100) <= 75 && canShowAdMob)
+            else if((UnityEngine.Random.Range(0, 100) <= 75 || !canShowCB) && canShowAdMob)
             {
                 AdmobAd.Instance.showRewardedAd();
             }
@@ -319,7 +319,7 @@ public class AdManager {
 			}
 		}
 		else {
-            if (UnityEngine.Random.Range(0, 100) <= 75 && canShowAdMob) {
+            if ((UnityEngine.Random.Range(0, 100) <= 75 || !canShowCB) && canShowAdMob) {
                 AdmobAd.Instance.showRewardedAd();
             }
             else if (canShowCB)

@@ -82,6 +82,7 @@ public class Mission
 		ID = m.ID;
 		type = m.type;
 		name = m.name;
+		description = m.description;
 		reward = m.reward;
 		isOneSession = m.isOneSession;
 		// Zeroes this instance's own new array, so the copy starts with no progress; m's params

@@ -466,9 +466,8 @@ public class User {
     }
 
     /// <summary>
-    /// Entries of this vehicle and type are collected into itemArr only up to and including the
-    /// first one whose item matches, because the loop stops there. The reset loops below therefore
-    /// see only those entries, and vid stays null when the item has no entry yet.
+    /// Every entry of this vehicle and type is collected into itemArr for the reset loops below.
+    /// vid is the one whose item matches, and stays null when the item has no entry yet.
     /// </summary>
     private void updateVehicleItem(int vID, int iType, int item, int isAttached, int slot, bool onlyUpdate = false) {
         int itemsArrLenght = this.data.vItemDatas.Count;
@@ -483,7 +482,6 @@ public class User {
                 if (this.data.vItemDatas[i].item == item) {
                     //nasiel som itemec
                     vid = this.data.vItemDatas[i];
-                    break;
                 }
             }
         }

@@ -96,5 +96,9 @@ public class CustomizationTests : GameTest
 		foreach (UniqueItem u in car.bodyParent.GetComponentsInChildren<UniqueItem>())
 			items.Add((int)u.item);
 		Assert.Equal(new[] { hood.item, top.item, back.item }, items.ToArray());
+
+		// attaching the regular paint job, stored before the bought one, detaches that one
+		User.Instance.attachVehicleItem(PickUp, (int)eVehicleItemType.PaintJobs, (int)Constants.eVehicleAttachItems.REGULAR_PJ);
+		Assert.Single(User.Instance.getVehiclePaintJobs(PickUp), d => d.isAttached == 1);
 	}
 }
