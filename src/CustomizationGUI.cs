@@ -892,7 +892,10 @@ public class CustomizationGUI : WindowGUI
                         this.lastSelectedCard.updateSelection(false);
                         card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, 0);
                         this.remFromSelectedItems((int)this.category, this.lastSelectedCard.ItemID);
-                        Game.Instance.changeMenuCarColor(card.ItemID, this.vehID);
+                        if (card != null)
+                        {
+                            Game.Instance.changeMenuCarColor(card.ItemID, this.vehID);
+                        }
                         this.lastSelectedCard = null;
                         if (card == null)
                         {
@@ -1478,8 +1481,13 @@ public class CustomizationGUI : WindowGUI
 
     private void setDragStartPos()
     {
-        // Reads touch 0, so this only works while a touch is active. The drag mode turns on only
+        // Reads touch 0; with no touch active there is no drag. The drag mode turns on only
         // when a ray of up to 1000 units hits this vehicle's PlayerVehicle.
+        if (Input.touchCount == 0)
+        {
+            this.isInDragMode = false;
+            return;
+        }
         this.startPos = (Vector3)Input.touches[0].position;
         RaycastHit hit;
         Ray ray = Camera.main.ScreenPointToRay(this.startPos);

@@ -146,6 +146,7 @@ public class SpecialOffersGUI : WindowGUI
 		if(offer.id == 0)
 		{
 			dealBtns[0].image.sprite = buttonBgrSprites[bgrSpriteId];
+			noWifiImgs[0].gameObject.SetActive(ofState == eOfferState.NoWIFI);
 			
 			sTimeInfo sTI = Util.getRemainigTime(offer.timer, eTimeOffSet.Hour, GameBalance.SpecialOfferTimeLimitsInHour[0]);
 			
@@ -176,6 +177,7 @@ public class SpecialOffersGUI : WindowGUI
 		else
 		{
 			dealBtns[1].image.sprite = buttonBgrSprites[bgrSpriteId];
+			noWifiImgs[1].gameObject.SetActive(ofState == eOfferState.NoWIFI);
 			
 			int remainingMIssions = SpecialOfferManager.getRemainingMissions(offer);
 			
@@ -386,7 +388,7 @@ public class SpecialOffersGUI : WindowGUI
 			netActivated = Util.isActivateNetworkConnection();
 		}
 		
-		updateSpecialOffers(lastNetStatus == netActivated);
+		updateSpecialOffers(lastNetStatus != netActivated);
 	}
 	
 	/// <summary>
@@ -432,6 +434,8 @@ public class SpecialOffersGUI : WindowGUI
 					offerInfosLbls[0].text = SpecialOfferManager.getSpecialOfferBonusStr(offSlot0) + "\n" + SpecialOfferManager.getSpecialOfferDurationStr(offSlot0);
 				}
 			}
+			else if(netStatusChanged)
+				setDealBtns(offSlot0, eOfferState.NoActivatedYet);
 		}
 		else if(netStatusChanged)
 			setDealBtns(offSlot0, eOfferState.NoWIFI);
@@ -475,7 +479,11 @@ public class SpecialOffersGUI : WindowGUI
 			{
 				setLargeOfferInfo(offSlot1);
                 buttonLbls[1].text = "COMPLETE\n" + SpecialOfferManager.getRemainingMissions(offSlot1) + " MISSIONS";
+				if(netStatusChanged)
+					setDealBtns(offSlot1, eOfferState.InProgress);
 			}
+			else if(netStatusChanged)
+				setDealBtns(offSlot1, eOfferState.NoActivatedYet);
 		}
 		else if(netStatusChanged)
 		{

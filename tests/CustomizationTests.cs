@@ -53,7 +53,9 @@ public class CustomizationTests : GameTest
 		GUI2D.Instance.MainMenuGUI.onGarage();
 		frames(1);
 		press(); GUI2D.Instance.GarageGUI.unlock();
-		press(); frames(1);
+		// the tap is over when the screen starts
+		Engine.SetTouches();
+		frames(1);
 		CustomizationGUI cu = GUI2D.Instance.CustomizationGUI;
 		Assert.NotNull(cu);
 		Assert.False(cu.unlockBtn.gameObject.activeSelf);

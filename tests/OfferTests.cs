@@ -28,9 +28,16 @@ public class OfferTests : GameTest
 	public void offersActivateByVideoAndDiscount()
 	{
 		startReturning();
+		// the screen opens offline, then the network comes back
+		Engine.SetReachability(NetworkReachability.NotReachable);
 		GUI2D.Instance.MainMenuGUI.onSpecialOffer();
 		frames(1);
 		SpecialOffersGUI gui = GUI2D.Instance.SpecialOffersGUI;
+		Assert.True(gui.noWifiImgs[0].gameObject.activeSelf && !gui.buttonLbls[0].gameObject.activeSelf);
+		Engine.SetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		seconds(3.1f);
+		Assert.False(gui.noWifiImgs[0].gameObject.activeSelf || gui.noWifiImgs[1].gameObject.activeSelf);
+		Assert.True(gui.buttonLbls[0].gameObject.activeSelf && gui.buttonLbls[1].gameObject.activeSelf);
 		SpecialOffer small = SpecialOfferManager.SPOFFER(0), large = SpecialOfferManager.SPOFFER(1);
 		Assert.Equal(new[] { 0, 1, -1, -1 }, new[] { small.id, large.id, small.progress, large.progress });
 		Assert.Equal("WATCH VIDEO\nTO ACTIVATE", gui.buttonLbls[0].text);
