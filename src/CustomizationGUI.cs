@@ -831,24 +831,23 @@ public class CustomizationGUI : WindowGUI
     /// <summary>
     /// Returns the card to fall back to when the selected card is tapped again. This is the item of
     /// this type (and slot, for custom items) that was attached when the screen opened, other than
-    /// the card now selected. If no card is selected, defaultVal is used instead. Returns null when
-    /// the current card list holds no card with that id, which always happens for custom items with
-    /// the -1 default.
+    /// the card now selected when that card is in this type's (and slot's) list. If no such item was
+    /// attached, defaultVal is used instead. Returns null when the current card list holds no card
+    /// with that id, which always happens for custom items with the -1 default.
     /// </summary>
     private CustomItemCard getLastSelectedItem(eVehicleItemType type, int defaultVal = -1, int slot = -1)
     {
         int actID = defaultVal;
-        if (this.lastSelectedCard != null)
+        // The screen shows one list, so a selected card of another type or slot is not the one to skip.
+        bool skipSelected = this.lastSelectedCard != null && this.category == type && (slot == -1 || (int)this.filter == slot);
+        for (int i = 0; i < this.lastAttachedItems.Count; ++i)
         {
-            for (int i = 0; i < this.lastAttachedItems.Count; ++i)
+            if (this.lastAttachedItems[i].type == (int)type && !(skipSelected && this.lastAttachedItems[i].itemID == this.lastSelectedCard.ItemID))
             {
-                if (this.lastAttachedItems[i].type == (int)type && this.lastAttachedItems[i].itemID != this.lastSelectedCard.ItemID)
+                if (slot == -1 || this.lastAttachedItems[i].slot == slot)
                 {
-                    if (slot == -1 || this.lastAttachedItems[i].slot == slot)
-                    {
-                        actID = this.lastAttachedItems[i].itemID;
-                        break;
-                    }
+                    actID = this.lastAttachedItems[i].itemID;
+                    break;
                 }
             }
         }
@@ -1081,7 +1080,7 @@ public class CustomizationGUI : WindowGUI
                         {
                             ItemCarData iData = CustomizationManager.CUMManager.getItemData(this.selectedItems[i].slot, this.selectedItems[i].itemID, this.vehID);
                             Game.Instance.changeMenuCarCustomItem(this.vehID, this.selectedItems[i].slot, iData, false);
-                            User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, itemID, 0);
+                            User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 0);
                         }
 
                         break;

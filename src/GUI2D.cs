@@ -198,11 +198,12 @@ public class GUI2D : MonoBehaviour
 	
 	#region MAP SELECTION GUI
 		/// <summary>
-		/// Closes the main menu and its top panel, not an existing map selection, before building
+		/// Closes the main menu and its top panel, and an existing map selection, before building
 		/// this screen.
 		/// </summary>
 		public void ShowMapSelectionGUI()
 		{
+			CloseMapSelectionGUI();
 			CloseMainMenuGUI();
 			mapSelectionGUI = Instantiate(p_MapSelectionGUI) as MapSelection;
 			mapSelectionGUI.transform.SetParent(canvas.transform, false);
@@ -335,15 +336,17 @@ public class GUI2D : MonoBehaviour
 	
 	/// <summary>
 	/// loadingGUI stays referenced during the 0.6 s wait, so fadeOutBgr can finish before the
-	/// object is destroyed. The coroutine runs on this component and stops if it is disabled or
-	/// destroyed.
+	/// object is destroyed. The screen that fades is the one destroyed, and the field is cleared
+	/// only if no new loading screen has replaced it. The coroutine runs on this component and
+	/// stops if it is disabled or destroyed.
 	/// </summary>
 	IEnumerator _destroyLoading()
 	{
-		loadingGUI.fadeOutBgr();
+		Loading loading = loadingGUI;
+		loading.fadeOutBgr();
 		yield return new WaitForSeconds(0.6f);
-		Destroy(loadingGUI.gameObject);
-		loadingGUI = null;
+		if (loading != null) Destroy(loading.gameObject);
+		if (loadingGUI == loading) loadingGUI = null;
 	}
 	#endregion
 

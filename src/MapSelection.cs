@@ -103,6 +103,7 @@ public class MapSelection : WindowGUI
 					unlockLbls[i-1].gameObject.SetActive(false);
 					unlockButtons[i-1].gameObject.SetActive(false);
 					locks[i-1].transform.gameObject.SetActive(false);	
+					hiscoreComps[i].gameObject.SetActive(true);
 					
 					//set hiscores
 					int score=User.Instance.getHiScorePerMap((User.Instance.getGameMode()-1), i);

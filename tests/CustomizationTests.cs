@@ -86,6 +86,22 @@ public class CustomizationTests : GameTest
 		Assert.Equal(paint.item, User.Instance.getVehicleActPaintJob(PickUp));
 		Assert.Equal(rim.item, User.Instance.getVehicleActRim(PickUp));
 
+		// leaving with a locked paint job picked reverts to the attached one, even when the last
+		// card picked is a rim with the same id
+		press(); GUI2D.Instance.GarageGUI.unlock();
+		Engine.SetTouches();
+		frames(1);
+		cu = GUI2D.Instance.CustomizationGUI;
+		pickLocked(cu);
+		press(); cu.OnRims();
+		CustomItemCard sameId = cards(cu).Find(c => c.ItemID == paint.item);
+		if (sameId.ItemID != rim.item) { press(); sameId.onSelected(); }
+		press(); cu.OnBack();
+		press(); GUI2D.Instance.ConfirmPopUp.onDecline();
+		frames(1);
+		Assert.Equal(paint.item, User.Instance.getVehicleActPaintJob(PickUp));
+		Assert.Equal(rim.item, User.Instance.getVehicleActRim(PickUp));
+
 		// the menu car, as the next start builds it, shows what is attached
 		restart();
 		seconds(3f);
