@@ -62,7 +62,7 @@ public class MonoBehaviour : Behaviour {
 
 	// as in Unity, only a coroutine started by its method's name can be stopped by that name
 	public Coroutine StartCoroutine(string methodName, object value) {
-		MethodInfo m = Engine.find(GetType(), methodName, 1);
+		MethodInfo m = Engine.findMethod(GetType(), methodName, 1);
 		Coroutine c = m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, new object[] { value }));
 		if (c != null) c.methodName = methodName;
 		return c;

@@ -282,7 +282,7 @@ public static class Engine {
 	static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 	// lifecycle methods and coroutines started by name are found by name, private and inherited ones too
-	internal static MethodInfo find(Type type, string name, int args) {
+	internal static MethodInfo findMethod(Type type, string name, int args) {
 		if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
 		for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -292,7 +292,7 @@ public static class Engine {
 	}
 
 	static object call(MonoBehaviour mb, string name, object arg) {
-		MethodInfo m = find(mb.GetType(), name, arg == null ? 0 : 1);
+		MethodInfo m = findMethod(mb.GetType(), name, arg == null ? 0 : 1);
 		if (m == null) return null;
 		if (arg != null && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)) return null;
 		try {
