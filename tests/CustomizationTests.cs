@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 6, customization of the user's car: paint job, rims and custom items.
+/// Customization of the user's car: paint job, rims and custom items.
 /// </summary>
 public class CustomizationTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 4, the daily bonus. Days pass by moving the stored claim time (User.DailyBonusTimer) back;
+/// The daily bonus. Days pass by moving the stored claim time (User.DailyBonusTimer) back;
 /// the game is then started again, as a player coming back would.
 /// </summary>
 public class DailyBonusTests : GameTest

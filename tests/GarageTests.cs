@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5, the garage, and the rules it rests on: the car price with its discount, premium cars
-/// from parts (job 19).
+/// The garage, and the rules it rests on: the car price with its discount, premium cars
+/// from parts.
 /// </summary>
 public class GarageTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Job 7, game mode and map selection, and job 19's map parts picked up in the race.
+/// Game mode and map selection, and the map parts picked up in the race.
 /// </summary>
 public class MapTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 15: the special offers screen, and the issue-3 rule on when an offer's price bonus applies.
+/// The special offers screen, and the rule on when an offer's price bonus applies.
 /// </summary>
 public class OfferTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 13, 16, 18 and 20: options, the rating popup, game services and the first-run hints.
+/// Options, the rating popup, game services and the first-run hints.
 /// </summary>
 public class SettingsTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 14: the shop (IAPGUI) opened from the menu's top panel.
+/// The shop (IAPGUI) opened from the menu's top panel.
 /// </summary>
 public class ShopTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-3: boot, the starter car and the main menu.
+/// Boot, the starter car and the main menu.
 /// </summary>
 public class StartTests : GameTest
 {
