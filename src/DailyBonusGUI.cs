@@ -90,7 +90,7 @@ public class DailyBonusGUI : Popup {
 		GUI2D.playTapSound ();
 		if(AdManager.Instance.canShowRewardedVideoAd()) {
 			AdManager.Instance.resetVideoAdReward();
-			PlayerPrefs.SetInt("RewardType",3);
+			PlayerPrefs.SetInt("RewardType",(int)Constants.eVideoRewards.DoubleDailyBonus);
 			AdManager.Instance.showRewardedVideoAd();
 			this.doubleBtn.gameObject.SetActive(false);
 		} else {

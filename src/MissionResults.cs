@@ -85,7 +85,7 @@ public class MissionResults : Popup {
 		
 		if(AdManager.Instance.canShowRewardedVideoAd())
 		{
-			PlayerPrefs.SetInt("RewardType",2);
+			PlayerPrefs.SetInt("RewardType",(int)Constants.eVideoRewards.FreeCoin);
 			AdManager.Instance.showRewardedVideoAd();
 		}else{
 			GUI2D.Instance.CreateInfoPopup("FREE COINS", "UNFORTUNATELY VIDEOAD IS NOT AVAILABLE AT THIS MOMENT. YOU SHOULD CHECK OUT YOUR INTERNET CONNECTION!");

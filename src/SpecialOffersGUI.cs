@@ -290,8 +290,8 @@ public class SpecialOffersGUI : WindowGUI
 			if(AdManager.Instance.canShowRewardedVideoAd()) 
 			{
 				AdManager.Instance.resetVideoAdReward ();
-				// The reward type must be stored before the ad starts; 4 selects the small offer.
-				PlayerPrefs.SetInt("RewardType", 4); // 4 - small offer, 5 - large offer
+				// The reward type must be stored before the ad starts.
+				PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.SmallOffer);
 				AdManager.Instance.showRewardedVideoAd();
 			}
 			else
@@ -333,7 +333,7 @@ public class SpecialOffersGUI : WindowGUI
 				if(AdManager.Instance.canShowRewardedVideoAd()) 
 				{
 					AdManager.Instance.resetVideoAdReward ();
-					PlayerPrefs.SetInt("RewardType", 5); // 4 - small offer, 5 - large offer
+					PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.LargeOffer);
 					AdManager.Instance.showRewardedVideoAd();
 				}
 				else
