@@ -74,8 +74,8 @@ public class MainMenu : WindowGUI
 		if(!User.Instance.isTutorialCompleted(Constants.eTutorial.FirstCarPurchase))
 		{
 			GUI2D.Instance.CreateRewardPopup();
-			// The 3000 in this text must match the amount granted in onRewardOK.
-			GUI2D.Instance.RewardPopup.setDesc("CONGRATULATIONS!\n YOU JUST RECEIVED "+Constants.COLORCODES[0]+3000+"</color>o!\nYOU CAN PURCHASE A <color=#57F140FF>NEW CAR</color> IN THE <color=#57F140FF>GARAGE!</color>");
+			// The amount in this text is the one granted in onRewardOK.
+			GUI2D.Instance.RewardPopup.setDesc("CONGRATULATIONS!\n YOU JUST RECEIVED "+Constants.COLORCODES[0]+GameBalance.StarterCoinReward+"</color>o!\nYOU CAN PURCHASE A <color=#57F140FF>NEW CAR</color> IN THE <color=#57F140FF>GARAGE!</color>");
 			GUI2D.Instance.RewardPopup.onOkDelegate+=onRewardOK;
 		}else if(!User.Instance.isTutorialCompleted(Constants.eTutorial.Shop)
 			&& AdManager.Instance.EnoughDistanceTakenToGetFreeCoins())
@@ -299,7 +299,7 @@ public class MainMenu : WindowGUI
 	}
 	
 	/// <summary>
-	/// Pays the announced 3000 and marks the tutorial done before saving, so the condition in init
+	/// Pays the announced reward and marks the tutorial done before saving, so the condition in init
 	/// is false afterwards.
 	/// </summary>
 	public void onRewardOK()
@@ -307,7 +307,7 @@ public class MainMenu : WindowGUI
 		GUI2D.Instance.RewardPopup.onOkDelegate-=onRewardOK;
 		TutorialGarage.gameObject.SetActive(true);
 		User.Instance.completeTutorial(Constants.eTutorial.FirstCarPurchase);
-		User.Instance.addCash(3000);
+		User.Instance.addCash(GameBalance.StarterCoinReward);
 		User.Instance.saveData();
 	}
 

@@ -151,7 +151,7 @@ public class MissionGUI : MonoBehaviour {
         GUI2D.playTapSound();
         // Cash is checked before anything is regenerated and deducted only after all three slots
         // are replaced, so a player who is short loses nothing.
-        int rerollPrice=100;
+        int rerollPrice=GameBalance.MissionReRollPrice;
 		if(User.Instance.Cash < rerollPrice) 
 		{
             GUI2D.Instance.CreateInfoPopup("REROLL", "UNFORTUNATELY YOU HAVE NOT ENOUGH MONEY TO REROLL YOUR MISSIONS!");
