@@ -140,12 +140,12 @@ public class OptionsGUI : WindowGUI {
 
 	public void onKMH () {
 		GUI2D.playTapSound();
-		OnSpeedMesChanged(0);
+		OnSpeedMesChanged((int)Constants.eMeasureType.eMT_KM);
 	}
 
 	public void onMPH () {
 		GUI2D.playTapSound();
-		OnSpeedMesChanged(1);
+		OnSpeedMesChanged((int)Constants.eSpeedMeasurement.MPH);
 	}
 
 	/// <summary>

@@ -60,7 +60,7 @@ public class StartCarHandler : MonoBehaviour
 			GUI2D.Instance.StartCoroutine(_changeToIngame());
 			break;
 
-		case 2:
+		case (int)Constants.eSceneIndex.eSI_CarSelectScene:
 
 			Util.setShadowDistance(Constants.ShadowDistances[0]);
 			StartCoroutine(_changeToStarterCarGUI());
