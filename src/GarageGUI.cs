@@ -194,10 +194,10 @@ public class GarageGUI : WindowGUI {
         Ray ray = Camera.main.ScreenPointToRay(startPos);
 
         if (Physics.Raycast(ray, out raycastHit, 1000f)) {
-            Transform hiTransform = raycastHit.transform;
+            Transform hitTransform = raycastHit.transform;
 
-            if (hiTransform != null) {
-                PlayerVehicle pVehicle = hiTransform.GetComponent<PlayerVehicle>();
+            if (hitTransform != null) {
+                PlayerVehicle pVehicle = hitTransform.GetComponent<PlayerVehicle>();
 
                 if (pVehicle != null) {
                     // Only the car in slot 0 of the current category can be grabbed for rotation.
@@ -291,10 +291,10 @@ public class GarageGUI : WindowGUI {
 
     // calculates the class and subClass indexes for a given vehicle
     public static void calculateIndexes(int currVeh) {
-        int veyhicleCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)currVeh);
+        int vehicleCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)currVeh);
 
         Garage.carCatIdx = VehicleParams.getCarCategoryIndex(currVeh);
-        Garage.catCategory = veyhicleCategory;
+        Garage.catCategory = vehicleCategory;
     }
 
     // sets the stat text for a given car (vehicle ID)
@@ -310,24 +310,24 @@ public class GarageGUI : WindowGUI {
 
         // stats as dashes
         int carClass = (int)VehicleParams.vehicleParamss[vID].vehicleClass;
-        string kamuDashes = string.Empty;
+        string speedDashes = string.Empty;
         // One character per stat point of the car's class; a value of 0 leaves the label empty.
         for (int m = 0; m < VehicleParams.vehicleKamuParams[carClass][0]; m++) {
-            kamuDashes += "d";
+            speedDashes += "d";
         }
-        carStatsLbl[(int)eCarStats.Speed].text = kamuDashes;
+        carStatsLbl[(int)eCarStats.Speed].text = speedDashes;
 
-        string kamuDashes2 = string.Empty;
+        string handlingDashes = string.Empty;
         for (int m = 0; m < VehicleParams.vehicleKamuParams[carClass][1]; m++) {
-            kamuDashes2 += "d";
+            handlingDashes += "d";
         }
-        carStatsLbl[(int)eCarStats.Handling].text = kamuDashes2;
+        carStatsLbl[(int)eCarStats.Handling].text = handlingDashes;
 
-        string kamuDashes3 = string.Empty;
+        string brakeDashes = string.Empty;
         for (int m = 0; m < VehicleParams.vehicleKamuParams[carClass][2]; m++) {
-            kamuDashes3 += "d";
+            brakeDashes += "d";
         }
-        carStatsLbl[(int)eCarStats.Brake].text = kamuDashes3;
+        carStatsLbl[(int)eCarStats.Brake].text = brakeDashes;
 
         // class info
         // class perk 
@@ -344,7 +344,7 @@ public class GarageGUI : WindowGUI {
         classStatsLbl[1].text = VehicleParams.getPerkStr((ePerks)GameBalance.carCategoryBonuses[Garage.catCategory][0], perkVal);
 
         // Class 3 is treated as premium here, in setUnlockBtn, _unlockCar and updateCarGUI.
-        if (carClass == 3) {
+        if (carClass == (int)VehicleParams.eVehicleClass.PREMIUM) {
             carStatsLbl[(int)eCarStats.Bonus].gameObject.SetActive(true);
 
             carStatsLbl[(int)eCarStats.Bonus].text = "BONUS: " + VehicleParams.getPerkStr(VehicleParams.vehicleParamss[vID].perk, VehicleParams.getVehiclePerkVal(VehicleParams.vehicleParamss[vID].perk));
@@ -399,7 +399,7 @@ public class GarageGUI : WindowGUI {
             int vehicleClass = (int)VehicleParams.vehicleParamss[actVeh].vehicleClass;
 
             // premium
-            if (vehicleClass == 3) {
+            if (vehicleClass == (int)VehicleParams.eVehicleClass.PREMIUM) {
                 unlockLbl[0].gameObject.SetActive(false);
                 unlockLbl[1].gameObject.SetActive(true);
                 unlockLbl[1].text = IAPManager.Instance.getItemPrice(Constants.getVehicleIAP(actVeh));
@@ -729,7 +729,7 @@ public class GarageGUI : WindowGUI {
         int vehClass = (int)VehicleParams.vehicleParamss[actVehID].vehicleClass;
 
         // Premium unlocks earn an extra achievement on top of the three above.
-        if (vehClass == 3) {
+        if (vehClass == (int)VehicleParams.eVehicleClass.PREMIUM) {
             GameServicesManager.Instance.unlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_4");
         }
     }
@@ -789,20 +789,20 @@ public class GarageGUI : WindowGUI {
         GUI2D.playTapSound();
 
         PlayerVehicle.eVehicle selectedVeh = Game.Instance.actMenuCarOrder[Garage.catCategory][0].vehicleID;
-        int idx = (int)selectedVeh;
+        int selectedVehID = (int)selectedVeh;
 
-        if (!User.Instance.isVehicleUnlocked(idx)) {
-            int carClass = (int)VehicleParams.vehicleParamss[idx].vehicleClass;
+        if (!User.Instance.isVehicleUnlocked(selectedVehID)) {
+            int carClass = (int)VehicleParams.vehicleParamss[selectedVehID].vehicleClass;
             GUI2D.Instance.CreateConfirmPopup();
             GUI2D.Instance.ConfirmPopUp.setTitle("UNLOCK");
-            string vehName = VehicleParams.vehicleParamss[idx].Name;
+            string vehName = VehicleParams.vehicleParamss[selectedVehID].Name;
             GUI2D.Instance.ConfirmPopUp.setDesc(vehName + " IS NOT UNLOCKED YET. WOULD YOU LIKE TO GET IT?");
             GUI2D.Instance.ConfirmPopUp.declineDelegate += onUnlockRefused;
             GUI2D.Instance.ConfirmPopUp.acceptDelegate += onUnlockConfirmed;
         } else {
-            User.Instance.setVehicle(idx);
+            User.Instance.setVehicle(selectedVehID);
 
-            if (lastSelectedVehicle != idx) {
+            if (lastSelectedVehicle != selectedVehID) {
                 User.Instance.saveData();
             }
 
