@@ -15,7 +15,7 @@ public class CustomizationGUI : WindowGUI
     };
 
     /// <summary>
-    /// Item and type pair used to mark which entries updateSeletectedItems has already written.
+    /// Item and type pair used to mark which entries updateSelectedItems has already written.
     /// </summary>
     public class sMiniItemInfo
     {
@@ -209,10 +209,9 @@ public class CustomizationGUI : WindowGUI
         bool show = User.Instance.isFeatureShowed(Constants.eFeatureShowed.CustomCategories);
         if (!show)
         {
-            // Sets bit 1 (value 2) and saves at once, so the hint animations stop now. They stay
-            // off on later opens as long as isFeatureShowed reads this bit. The shift binds
-            // tighter than the OR.
-            User.Instance.FeatureShown = (User.Instance.FeatureShown | 1 << 1);
+            // Sets the CustomCategories bit and saves at once, so the hint animations stop now. They
+            // stay off on later opens as long as isFeatureShowed reads this bit.
+            User.Instance.FeatureShown = (User.Instance.FeatureShown | (int)Constants.eFeatureShowed.CustomCategories);
             User.Instance.saveData();
             this.setAnimators(false);
         }
@@ -402,7 +401,7 @@ public class CustomizationGUI : WindowGUI
         int actSelectedItem = -1;
         for (int i = 0; i < this.selectedItems.Count; ++i)
         {
-            if (this.selectedItems[i].type == 0)
+            if (this.selectedItems[i].type == (int)eVehicleItemType.PaintJobs)
             {
                 if (this.selectedItems[i].isOn)
                 {
@@ -418,7 +417,7 @@ public class CustomizationGUI : WindowGUI
 
         // Only paint jobs 0 to 2 get cards, whatever paintJobs.Count is. This matches the list
         // width of three cards set above.
-        for (ePaintJobs ePJ = ePaintJobs.Paint_A; (int)ePJ < 3; ++ePJ)
+        for (ePaintJobs ePJ = ePaintJobs.Paint_A; ePJ < ePaintJobs.Max; ++ePJ)
         {
             int idx = (int)ePJ;
             CustomItemCard card = GameObject.Instantiate(GUI2D.Instance.p_CustomItemCard);
@@ -474,7 +473,7 @@ public class CustomizationGUI : WindowGUI
             if (actPJIsSelected)
             {
                 // A slot of -1 marks a choice that is not a custom item.
-                this.addToSelectedItems(0, idx, -1, isUnlocked, actItemPrice);
+                this.addToSelectedItems((int)eVehicleItemType.PaintJobs, idx, -1, isUnlocked, actItemPrice);
             }
 
             if (this.lastSelectedCard == null)
@@ -507,7 +506,7 @@ public class CustomizationGUI : WindowGUI
         int actSelectedItem = -1;
         for (int i = 0; i < this.selectedItems.Count; ++i)
         {
-            if (this.selectedItems[i].type == 1)
+            if (this.selectedItems[i].type == (int)eVehicleItemType.Rims)
             {
                 if (this.selectedItems[i].isOn)
                 {
@@ -574,7 +573,7 @@ public class CustomizationGUI : WindowGUI
 
             if (actRimIsSelected)
             {
-                this.addToSelectedItems(1, idx, -1, isUnlocked, actItemPrice);
+                this.addToSelectedItems((int)eVehicleItemType.Rims, idx, -1, isUnlocked, actItemPrice);
             }
 
             if (this.lastSelectedCard == null)
@@ -677,7 +676,7 @@ public class CustomizationGUI : WindowGUI
         int actSelectedItem = -1;
         for (int i = 0; i < this.selectedItems.Count; ++i)
         {
-            if (this.selectedItems[i].type == 2)
+            if (this.selectedItems[i].type == (int)eVehicleItemType.Custom)
             {
                 // One list holds hood, top and back choices, so the slot has to match as well as
                 // the type.
@@ -745,7 +744,7 @@ public class CustomizationGUI : WindowGUI
 
 			if (isSelected) 
 			{
-				this.addToSelectedItems (2, idx, actFilter, isUnlocked, actItemPrice);
+				this.addToSelectedItems ((int)eVehicleItemType.Custom, idx, actFilter, isUnlocked, actItemPrice);
 			}
 
 			if (this.lastSelectedCard == null) 
@@ -813,7 +812,7 @@ public class CustomizationGUI : WindowGUI
     }
 
     /// <summary>
-    /// Only clears isOn. The entry stays in the list so that updateSeletectedItems can later write
+    /// Only clears isOn. The entry stays in the list so that updateSelectedItems can later write
     /// status 0 for it.
     /// </summary>
     private void remFromSelectedItems(int type, int item)
@@ -923,7 +922,7 @@ public class CustomizationGUI : WindowGUI
                     else
                     {
                         this.lastSelectedCard.updateSelection(false);
-                        card = this.getLastSelectedItem(eVehicleItemType.Rims, (int)VehicleParams.getVehicleDefaultRims(this.vehID));
+                        card = this.getLastSelectedItem(eVehicleItemType.Rims, VehicleParams.getVehicleDefaultRims(this.vehID));
                         this.remFromSelectedItems((int)this.category, this.lastSelectedCard.ItemID);
 
                         if (card != null)
@@ -1026,7 +1025,7 @@ public class CustomizationGUI : WindowGUI
     /// is off, or is on without having been attached when the screen opened; callers only save when
     /// it returns true.
     /// </summary>
-    private bool updateSeletectedItems()
+    private bool updateSelectedItems()
     {
         int cItemCount = this.selectedItems.Count;
         bool changed = false;
@@ -1053,7 +1052,7 @@ public class CustomizationGUI : WindowGUI
                     }
                 case eVehicleItemType.Rims:
                     {
-                        CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.Rims, (int)VehicleParams.getVehicleDefaultRims(this.vehID));
+                        CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.Rims, VehicleParams.getVehicleDefaultRims(this.vehID));
                         Game.Instance.changeMenuCarRim(card.ItemID, this.vehID);
                         User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, 1);
                         secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
@@ -1133,19 +1132,19 @@ public class CustomizationGUI : WindowGUI
                 continue;
             }
             
-            bool diff = false;
+            bool unchanged = false;
             for (int j = 0; j < this.lastAttachedItems.Count; ++j)
             {
                 if (this.lastAttachedItems[j].type == this.selectedItems[i].type &&
                     this.lastAttachedItems[j].itemID == this.selectedItems[i].itemID &&
                     this.selectedItems[i].isOn)
                 {
-                    diff = true;
+                    unchanged = true;
                     break;
                 }
             }
 
-            if (!diff)
+            if (!unchanged)
             {
                 changed = true;
             }
@@ -1258,7 +1257,7 @@ public class CustomizationGUI : WindowGUI
     {
         this.onWarningRefused();
 
-        bool changed = this.updateSeletectedItems();
+        bool changed = this.updateSelectedItems();
 
         GUI2D.playTapSound();
 
@@ -1279,7 +1278,7 @@ public class CustomizationGUI : WindowGUI
     {
         this.onWarningRefused();
 
-        bool changed = this.updateSeletectedItems();
+        bool changed = this.updateSelectedItems();
 
         GUI2D.playTapSound();
         Game.Instance.rotateMenuCar(this.vehID, this.lastRot);
@@ -1487,7 +1486,7 @@ public class CustomizationGUI : WindowGUI
             this.isInDragMode = false;
             return;
         }
-        this.startPos = (Vector3)Input.touches[0].position;
+        this.startPos = Input.touches[0].position;
         RaycastHit hit;
         Ray ray = Camera.main.ScreenPointToRay(this.startPos);
         if (Physics.Raycast(ray, out hit, 1000))
