@@ -120,25 +120,25 @@ public class StartCarHandler : MonoBehaviour
 
         for (int i = 0; i < menuCarPositions.Length; i++)
         {
-            int l = (int)menuCarPositions[i].vehicleID;
-            PlayerVehicle prefab = Storage.Instance.getVehiclePrefab(l);
-            menuCars[l] = GameObject.Instantiate(prefab);
-            menuCars[l].transform.parent = vParent.transform;
-            menuCars[l].transform.position = menuCarPositions[i].transform.position;
-            menuCars[l].transform.localEulerAngles = menuCarPositions[i].transform.localEulerAngles;
+            int vehID = (int)menuCarPositions[i].vehicleID;
+            PlayerVehicle prefab = Storage.Instance.getVehiclePrefab(vehID);
+            menuCars[vehID] = GameObject.Instantiate(prefab);
+            menuCars[vehID].transform.parent = vParent.transform;
+            menuCars[vehID].transform.position = menuCarPositions[i].transform.position;
+            menuCars[vehID].transform.localEulerAngles = menuCarPositions[i].transform.localEulerAngles;
 
             // The slot comes from getStarterVehicleIdx and must be 0 to 4, because both order
             // arrays hold five entries.
-            int idx = VehicleParams.getStarterVehicleIdx((PlayerVehicle.eVehicle)l);
+            int idx = VehicleParams.getStarterVehicleIdx((PlayerVehicle.eVehicle)vehID);
             actMenuCarOrder[idx] = menuCarPositions[i];
-            actMenuCarOrder[idx].vehicleID = (PlayerVehicle.eVehicle)l;
+            actMenuCarOrder[idx].vehicleID = (PlayerVehicle.eVehicle)vehID;
             actMenuCarOrder[idx].vehPos = menuCarPositions[i].transform.position;
             actMenuCarOrder[idx].vehRotation = menuCarPositions[i].transform.localEulerAngles;
             menuCarPos[idx] = menuCarPositions[i];
             menuCarPos[idx].vehPos = menuCarPositions[i].transform.position;
             menuCarPos[idx].vehRotation = menuCarPositions[i].transform.localEulerAngles;
 
-            menuCars[l].setPhysicsEnabled(false);
+            menuCars[vehID].setPhysicsEnabled(false);
         }
     }
 
@@ -155,29 +155,29 @@ public class StartCarHandler : MonoBehaviour
 
 		for (; i < 5;i++)
         {
-            int idx = (int)this.actMenuCarOrder[from].vehicleID;
-            int idx2 = 0;
+            int fromVehID = (int)this.actMenuCarOrder[from].vehicleID;
+            int to = 0;
 			if (dir == 1)
 			{
-                idx2 = from == 4 ? 0 : from + 1;
+                to = from == 4 ? 0 : from + 1;
 			}
 			else
 			{
-                idx2 = from == 0 ? 4 : from - 1;
+                to = from == 0 ? 4 : from - 1;
 			}
             
-			int vID1 = (int) actMenuCarOrder[idx2].vehicleID;
-			PlayerVehicle tmp_v1 = menuCars[idx];
-			PlayerVehicle tmp_v2 = menuCars[vID1];
+			int toVehID = (int) actMenuCarOrder[to].vehicleID;
+			PlayerVehicle fromCar = menuCars[fromVehID];
+			PlayerVehicle toCar = menuCars[toVehID];
 
-			Vector3 pos = menuCarPos[idx2].vehPos;
-			Vector3 rot = menuCarPos[idx2].vehRotation;
+			Vector3 pos = menuCarPos[to].vehPos;
+			Vector3 rot = menuCarPos[to].vehRotation;
 
-			tmp_v1.transform.position = pos;
-			tmp_v1.transform.localEulerAngles = rot;
+			fromCar.transform.position = pos;
+			fromCar.transform.localEulerAngles = rot;
 
-			updMenuCarOrder[idx2] = actMenuCarOrder[from];
-			from = idx2;
+			updMenuCarOrder[to] = actMenuCarOrder[from];
+			from = to;
 		}
 		actMenuCarOrder = updMenuCarOrder;
 	}
