@@ -32,9 +32,9 @@ public class Loading : WindowGUI
         // Scales the background so its height matches the root canvas, applying the same factor to
         // the width. For example, canvas 1080 over rect 720 gives 1.5, turning 1280×720 into
         // 1920×1080.
-        float h = GUI2D.Instance.getRootCanvasHeight() / rectTransform.rect.height;
-        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, rectTransform.rect.width * h);
-        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, rectTransform.rect.height * h);
+        float scale = GUI2D.Instance.getRootCanvasHeight() / rectTransform.rect.height;
+        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, rectTransform.rect.width * scale);
+        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, rectTransform.rect.height * scale);
         bgr.sprite = mapSprites[User.Instance.getMap()];
     }
 

@@ -71,14 +71,14 @@ public class MissionResults : Popup {
 		if(!AdManager.Instance.EnoughDistanceTakenToGetFreeCoins())
 		{
 			int type=User.Instance.SpeedMeasurement;
-			float drivenDist=AdManager.Instance.distanceToGetFreeCoinsInMeter();
+			float remainingDist=AdManager.Instance.distanceToGetFreeCoinsInMeter();
 			// The remaining distance shown is never under 100 m. With 40 m left, it reads as 100 m
 			// converted to the player's unit.
-			if(drivenDist<100)
+			if(remainingDist<100)
 			{
-				drivenDist=100;
+				remainingDist=100;
 			}
-			string textContent=Util.convertMeter(drivenDist,type).ToString("0.0")+" "+Util.measureTypeString(type, true);
+			string textContent=Util.convertMeter(remainingDist,type).ToString("0.0")+" "+Util.measureTypeString(type, true);
 			GUI2D.Instance.CreateInfoPopup("FREE COINS", "YOU HAVE TO TAKE "+textContent+" TO GET FREE COINS!");
 			return;
 		}

@@ -179,7 +179,7 @@ public class SpecialOffersGUI : WindowGUI
 			dealBtns[1].image.sprite = buttonBgrSprites[bgrSpriteId];
 			noWifiImgs[1].gameObject.SetActive(ofState == eOfferState.NoWIFI);
 			
-			int remainingMIssions = SpecialOfferManager.getRemainingMissions(offer);
+			int remainingMissions = SpecialOfferManager.getRemainingMissions(offer);
 			
 			switch(ofState)
 			{
@@ -202,7 +202,7 @@ public class SpecialOffersGUI : WindowGUI
 				
 				buttonLbls[1].gameObject.SetActive(true);
 
-				buttonLbls[1].text = "COMPLETE\n" + remainingMIssions + " MISSIONS";
+				buttonLbls[1].text = "COMPLETE\n" + remainingMissions + " MISSIONS";
 				break;
 				
 			case eOfferState.Active:

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UnlockMapPopup : Popup
 {
-	public delegate void UnlockMapDelegate(int p, bool onlyGUIUpdate);
+	public delegate void UnlockMapDelegate(int mapID, bool onlyGUIUpdate);
 	public UnlockMapDelegate unlockMapDelegate;
 	
 	public Text IapLbl;
