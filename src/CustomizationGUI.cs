@@ -1328,7 +1328,7 @@ public class CustomizationGUI : WindowGUI
     {
         // Drops the reference after unsubscribing, so the next createNotEnoughMoney builds a new
         // popup.
-        GUI2D.Instance.NotEnoughMoneyPopup.backDelegte -= this.onNotEnoughMoneyClose;
+        GUI2D.Instance.NotEnoughMoneyPopup.backDelegate -= this.onNotEnoughMoneyClose;
         GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate -= this.onVideoAd;
         GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate -= this.onIAP;
         GUI2D.Instance.NotEnoughMoneyPopup = null;
@@ -1337,7 +1337,7 @@ public class CustomizationGUI : WindowGUI
     private void createNotEnoughMoney()
     {
         GUI2D.Instance.CreateNotEnoughMoneyPopup();
-        GUI2D.Instance.NotEnoughMoneyPopup.backDelegte += this.onNotEnoughMoneyClose;
+        GUI2D.Instance.NotEnoughMoneyPopup.backDelegate += this.onNotEnoughMoneyClose;
         GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate += this.onVideoAd;
         GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate += this.onIAP;
     }
@@ -1364,7 +1364,7 @@ public class CustomizationGUI : WindowGUI
     private void closeNotEnoughMoneyPopup()
     {
         this.setDragStartPos();
-        GUI2D.Instance.NotEnoughMoneyPopup.backDelegte -= this.onNotEnoughMoneyClose;
+        GUI2D.Instance.NotEnoughMoneyPopup.backDelegate -= this.onNotEnoughMoneyClose;
         GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate -= this.onVideoAd;
         GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate -= this.onIAP;
 

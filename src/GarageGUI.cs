@@ -653,7 +653,7 @@ public class GarageGUI : WindowGUI {
 
                 // These handlers are removed in closeNotEnoughMoneyPopup. Every exit from that
                 // popup goes through it, so they are not added twice to a reused popup.
-                GUI2D.Instance.NotEnoughMoneyPopup.backDelegte += onNotEnoughMoneyClose;
+                GUI2D.Instance.NotEnoughMoneyPopup.backDelegate += onNotEnoughMoneyClose;
                 GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate += onVideoAd;
                 GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate += onIAP;
             } else {
@@ -759,7 +759,7 @@ public class GarageGUI : WindowGUI {
     private void closeNotEnoughMoneyPopup() {
         setSwipeStartPos();
 
-        GUI2D.Instance.NotEnoughMoneyPopup.backDelegte -= onNotEnoughMoneyClose;
+        GUI2D.Instance.NotEnoughMoneyPopup.backDelegate -= onNotEnoughMoneyClose;
         GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate -= onVideoAd;
         GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate -= onIAP;
 

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class NotEnoughMoneyPopup : Popup {
 
-    public delegate void BackDelegte();
-    public BackDelegte backDelegte;
+    public delegate void BackDelegate();
+    public BackDelegate backDelegate;
     public delegate void VideoAdDelegate();
     public VideoAdDelegate videoAdDelegate;
     public delegate void IapDelegate();
@@ -15,8 +15,8 @@ public class NotEnoughMoneyPopup : Popup {
 
     public void onBack() {
         GUI2D.playTapSound();
-        if( backDelegte != null ) {
-            backDelegte();
+        if( backDelegate != null ) {
+            backDelegate();
         }
         close();
     }
@@ -39,7 +39,7 @@ public class NotEnoughMoneyPopup : Popup {
 
 
     /// <summary>
-    /// Closing by any other route counts as Back, so backDelegte still runs.
+    /// Closing by any other route counts as Back, so backDelegate still runs.
     /// </summary>
     public override void onClosePopup() {
         onBack();

@@ -56,7 +56,7 @@ public class UnlockMapPopup : Popup
 			GUI2D.Instance.CreateNotEnoughMoneyPopup();
 			// These subscriptions are removed in closeNotEnoughMoneyPopup, which both the back and
 			// IAP paths call.
-			GUI2D.Instance.NotEnoughMoneyPopup.backDelegte += onNotEnoughMoneyClose;
+			GUI2D.Instance.NotEnoughMoneyPopup.backDelegate += onNotEnoughMoneyClose;
 			GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate += onVideoAd;
 			GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate += onIAP;
 		}
@@ -64,7 +64,7 @@ public class UnlockMapPopup : Popup
 
 	void closeNotEnoughMoneyPopup()
 	{
-		GUI2D.Instance.NotEnoughMoneyPopup.backDelegte -= onNotEnoughMoneyClose;
+		GUI2D.Instance.NotEnoughMoneyPopup.backDelegate -= onNotEnoughMoneyClose;
 		GUI2D.Instance.NotEnoughMoneyPopup.videoAdDelegate -= onVideoAd;
 		GUI2D.Instance.NotEnoughMoneyPopup.iapDelegate -= onIAP;	
 		
