@@ -99,12 +99,12 @@ public class CustomizationGUI : WindowGUI
 
         this.vehID = (int)Game.Instance.actMenuCarOrder[Garage.catCategory][0].vehicleID;
 
-        int scale = VehicleParams.getVehicleSizeForCamera(this.vehID);
+        int camClass = VehicleParams.getVehicleSizeForCamera(this.vehID);
 
         // Keeps the camera's x but takes y and z from the size table. cameraPositions and
         // cameraRotations need an entry for every size value the vehicle can return.
-        Camera.main.gameObject.transform.position = new Vector3(this.lastCamPos.x, this.cameraPositions[scale].y, this.cameraPositions[scale].z);
-        Camera.main.gameObject.transform.localEulerAngles = this.cameraRotations[scale];
+        Camera.main.gameObject.transform.position = new Vector3(this.lastCamPos.x, this.cameraPositions[camClass].y, this.cameraPositions[camClass].z);
+        Camera.main.gameObject.transform.localEulerAngles = this.cameraRotations[camClass];
 
         int carClass = (int)VehicleParams.vehicleParamss[this.vehID].vehicleClass;
         // Slots 1 to 3, stored at index slot-1. The price lookup is given the slot as 0 to 2.
