@@ -179,7 +179,7 @@ public class SpecialOffersGUI : WindowGUI
 			dealBtns[1].image.sprite = buttonBgrSprites[bgrSpriteId];
 			noWifiImgs[1].gameObject.SetActive(ofState == eOfferState.NoWIFI);
 			
-			int remainingMIssions = SpecialOfferManager.getRemainingMissions(offer);
+			int remainingMissions = SpecialOfferManager.getRemainingMissions(offer);
 			
 			switch(ofState)
 			{
@@ -202,7 +202,7 @@ public class SpecialOffersGUI : WindowGUI
 				
 				buttonLbls[1].gameObject.SetActive(true);
 
-				buttonLbls[1].text = "COMPLETE\n" + remainingMIssions + " MISSIONS";
+				buttonLbls[1].text = "COMPLETE\n" + remainingMissions + " MISSIONS";
 				break;
 				
 			case eOfferState.Active:
@@ -290,8 +290,8 @@ public class SpecialOffersGUI : WindowGUI
 			if(AdManager.Instance.canShowRewardedVideoAd()) 
 			{
 				AdManager.Instance.resetVideoAdReward ();
-				// The reward type must be stored before the ad starts; 4 selects the small offer.
-				PlayerPrefs.SetInt("RewardType", 4); // 4 - small offer, 5 - large offer
+				// The reward type must be stored before the ad starts.
+				PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.SmallOffer);
 				AdManager.Instance.showRewardedVideoAd();
 			}
 			else
@@ -333,7 +333,7 @@ public class SpecialOffersGUI : WindowGUI
 				if(AdManager.Instance.canShowRewardedVideoAd()) 
 				{
 					AdManager.Instance.resetVideoAdReward ();
-					PlayerPrefs.SetInt("RewardType", 5); // 4 - small offer, 5 - large offer
+					PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.LargeOffer);
 					AdManager.Instance.showRewardedVideoAd();
 				}
 				else
