@@ -140,7 +140,7 @@ public class AIVehicle : Vehicle {
 	  
 	  // Braking look-ahead differs per car; checkObstacles raises it to length + 4 when shorter
 	  // than the car.
-	  baseCheckDist = (float)(UnityEngine.Random.Range(VehicleParams.AIBrakingDistance[0], VehicleParams.AIBrakingDistance[1]));
+	  baseCheckDist = UnityEngine.Random.Range(VehicleParams.AIBrakingDistance[0], VehicleParams.AIBrakingDistance[1]);
 	  
 	  vehicleCommonParams.MinSpeedLimit = 0;
 	  

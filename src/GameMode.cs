@@ -66,11 +66,11 @@ public class GameMode {
 
     public bool IsScoreWasEarned
     {
-        get { return scoreEarnedState == (int)1; }
+        get { return scoreEarnedState == 1; }
     }
     public bool IsRewardDoubled
     {
-        get { return scoreEarnedState == (int)2; }
+        get { return scoreEarnedState == 2; }
     }
     public int RewardDoubled
     {
@@ -995,7 +995,7 @@ public class GameMode {
 
         // The final score applies the summed map, vehicle and class percents to the base. Example:
         // 5720 with a 15% total gives round(6578.0) = 6578.
-        co = (int)System.Math.Round((float)(rData.scoreVals[0] * (1f + ((float)total * 0.01f))));
+        co = (int)System.Math.Round(rData.scoreVals[0] * (1f + ((float)total * 0.01f)));
         rData.scoreVals[4] = co;
 
         rData.wasHiScore = setHiScore(co);
@@ -1038,7 +1038,7 @@ public class GameMode {
 
         // Applies the summed reward percents, then doubles if the bonus item is owned. Example: 64
         // with 10% gives 70, and 140 with the item.
-        int newCash = (int)System.Math.Round((float)(cashOnly * (1f + ((float)total * 0.01f))));
+        int newCash = (int)System.Math.Round(cashOnly * (1f + ((float)total * 0.01f)));
         if (User.Instance.hasBonusItem((int)StoreManager.eBonusItem.x2_Coins_AfterRound))
             newCash *= 2;
         rData.coinVals[4] = newCash;
