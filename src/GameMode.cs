@@ -38,12 +38,12 @@ public class GameMode {
 
     protected int nearMisses;
     protected int nearMissesTotal;
-    protected float nearMissTimer = 5f;
+    protected float nearMissTimer = GameBalance.NearMissTimeLimit;
     public static float ingameGlobalTimeElapsed = 0f;
     protected float ingameTimeElapsed;
 
     protected float officialCarTimer = 0f;
-    protected int officialCarChance = 30;
+    protected int officialCarChance = GameBalance.eOfficialCarSpawnChance;
 
     /// <summary>
     /// 0 means not yet paid, 1 means paid, and 2 means the reward was doubled. createResults pays
@@ -180,7 +180,7 @@ public class GameMode {
         reviveCounter = 0;
         nearMisses = 0;
         nearMissesTotal = 0;
-        nearMissTimer = 5f;
+        nearMissTimer = GameBalance.NearMissTimeLimit;
 
         mapPartsFound = 0;
         carPartsFound = 0;
@@ -260,7 +260,7 @@ public class GameMode {
 
     void resetOfficialCarParams()
     {
-        officialCarChance = 30;
+        officialCarChance = GameBalance.eOfficialCarSpawnChance;
         officialCarTimer = 0f;
         officialCarStartTimer = 0f;
         officialHudTimer = 0f;        
@@ -469,7 +469,7 @@ public class GameMode {
             }
         }
 
-        if (officialCarTimer > 30f)
+        if (officialCarTimer > GameBalance.eOfficialCarTimePeriodInSec)
         {
             officialCarTimer = 0f;
             // Every 30 seconds one roll of 0..99 is made; a roll above officialCarChance starts
@@ -479,7 +479,7 @@ public class GameMode {
             {
                 startSpawnOfficialCar();
             }
-            officialCarChance = 30;
+            officialCarChance = GameBalance.eOfficialCarSpawnChance;
         }
     }
 
@@ -495,7 +495,7 @@ public class GameMode {
 
         // 5 points per unit driven, plus 200 points per second at high speed. Example: 1 unit in a
         // 0.02 s fast frame gives 5 + 4.
-        float val = distDiff * 5f;
+        float val = distDiff * GameBalance.ScoreDistanceMultiplier;
         addScore(val);
 
         float dtPart = Time.deltaTime;
@@ -503,7 +503,7 @@ public class GameMode {
         {
             hiSpeedTimeTaken += dtPart;
             hiSpeedTimeTakenTotal += dtPart;
-            val = dtPart * 200f;
+            val = dtPart * GameBalance.ScoreHiSpeedMultiplier;
             addScore(val);
 
             MissionManager.Instance.sendEvent(eMissionParamType.HiSpeedTime, dtPart);
@@ -557,7 +557,7 @@ public class GameMode {
 
                     if (!aiV.IsBustedByVehicle)
                     {
-                        GUI2D.Instance.Hud().setBustedCarVal(aiV.transform.position, 100, new Color(1f, 0.5f, 0.5f));
+                        GUI2D.Instance.Hud().setBustedCarVal(aiV.transform.position, GameBalance.BustedVehicleCrashReward, new Color(1f, 0.5f, 0.5f));
                         aiV.IsBustedByVehicle = true;
                         SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.fx_Game_Car_Crash_1);
                         mHelper.carSwipedOut++;
@@ -635,7 +635,7 @@ public class GameMode {
                 if (_addedUpWidths < _distX)
                 {
                     float _distSideMinus = Mathf.Abs(_distX - _addedUpWidths);
-                    if (_distSideMinus <= 0.45f)
+                    if (_distSideMinus <= GameBalance.NearMissDistance)
                     {   //near miss
                         // The flag keeps one vehicle from scoring twice.
                         listTraffic[i].NearMissed = true;
@@ -644,12 +644,12 @@ public class GameMode {
                         // The reward grows 100 per miss in the current streak and is capped at
                         // 1000 from the 10th miss on. Reaching zero on nearMissTimer ends the
                         // streak.
-                        int score = Mathf.Min(1000, 100 * nearMisses);
+                        int score = Mathf.Min(GameBalance.ScoreNearMissMax, GameBalance.ScoreNearMiss * nearMisses);
                         addScore(score);
                         GUI2D.Instance.Hud().setNearMiss(playerVehicle.transform.position, score);
                         MissionManager.Instance.sendEvent(eMissionParamType.NearMiss, 1f);
                         SoundManager.Instance.PlayRandom2D(SoundManager.eSoundClip2D.fx_NearMiss_1, 3);
-                        nearMissTimer = 5f;
+                        nearMissTimer = GameBalance.NearMissTimeLimit;
                     }
                 }
             }
@@ -671,17 +671,17 @@ public class GameMode {
                 if (_addedUpWidths < _distX)
                 {
                     float _distSideMinus = Mathf.Abs(_distX - _addedUpWidths);
-                    if (_distSideMinus <= 0.45f)
+                    if (_distSideMinus <= GameBalance.NearMissDistance)
                     {   //near miss
                         nonTrafficAreas[i].NearMissed = true;
                         nearMisses++;
                         nearMissesTotal++;
-                        int score = Mathf.Min(1000, 100 * nearMisses);
+                        int score = Mathf.Min(GameBalance.ScoreNearMissMax, GameBalance.ScoreNearMiss * nearMisses);
                         addScore(score);
                         GUI2D.Instance.Hud().setNearMiss(playerVehicle.transform.position, score);
                         MissionManager.Instance.sendEvent(eMissionParamType.NearMiss, 1f);
                         SoundManager.Instance.PlayRandom2D(SoundManager.eSoundClip2D.fx_NearMiss_1, 3);
-                        nearMissTimer = 5f;                        
+                        nearMissTimer = GameBalance.NearMissTimeLimit;                        
                     }
                 }
             }
@@ -965,7 +965,7 @@ public class GameMode {
 
         // The base score adds 10 points per second of play, scaled by the game-mode bonus percent.
         // Example: 5000 score, 60 s and a 20% bonus give 5000 + 600 * 1.2 = 5720.
-        float score = scoreTaken + (ingameTimeElapsed) * 10f * (1f + GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()] * 0.01f);
+        float score = scoreTaken + (ingameTimeElapsed) * GameBalance.ScoreIngameTimeMultiplier * (1f + GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()] * 0.01f);
         rData.scoreVals[0] = (int)score;
 
         int map = User.Instance.getMap();
@@ -1028,7 +1028,7 @@ public class GameMode {
         // The base cash is 0.6% of the base score plus 3 per coin picked up on the road. Example:
         // score 5720 and 10 coins give 34 + 30 = 64.
         int cashOnly = (int)(sVal * 0.01f * 0.6f);
-        cashOnly += collectedCoins * 3;
+        cashOnly += collectedCoins * GameBalance.eCoinValue;
         rData.coinVals[0] = cashOnly;
         if (debugMode)
         {

@@ -700,7 +700,7 @@ public class PlayerVehicle : Vehicle{
 	/// </summary>
 	public bool isOnHighSpeed()
 	{
-		return speed.z >= 25.0f;
+		return speed.z >= GameBalance.HighSpeedLimit;
 	}
 
 	public bool hasPerk(ePerks perk)
