@@ -12,7 +12,7 @@ public class GMTimeChallenge : GameMode
 	
 	protected float remainingDistance;
     private float actDistLimit;
-	protected float remainingTimer = 30f;
+	protected float remainingTimer = GameBalance.TimeChallengeTimeLimit;
     protected bool wasCompleted;
 	protected int challengeLevel = 1;
 	int lastTimeCounter = -1;
@@ -61,7 +61,7 @@ public class GMTimeChallenge : GameMode
     void resetParams()
     {
         lastTimeCounter = -1;
-        remainingTimer = 30f;
+        remainingTimer = GameBalance.TimeChallengeTimeLimit;
         remainingDistance = GameBalance.getTimeChallengeDistLimit(challengeLevel);
         actDistLimit = GameBalance.getTimeChallengeDistLimit(challengeLevel);
         
@@ -160,14 +160,14 @@ public class GMTimeChallenge : GameMode
 		
 		// Needs both enough distance and more than 30 s since the last roll. After the first roll
 		// the chance is 30, so Random.Range(0,100) > 30 spawns on 69 of 100 values.
-		if(nextOfficialCarDist >= GameBalance.OfficialCarGenDistance[1] && officialCarTimer> 30)
+		if(nextOfficialCarDist >= GameBalance.OfficialCarGenDistance[1] && officialCarTimer> GameBalance.eOfficialCarTimePeriodInSec)
 		{
 			officialCarTimer = 0;
 		   	if(Random.Range(0,100) > officialCarChance)
 		   	{
 		   		startSpawnOfficialCar();
 		   	}
-		   	officialCarChance = 30;
+		   	officialCarChance = GameBalance.eOfficialCarSpawnChance;
 		}
 	}
     
@@ -272,7 +272,7 @@ public class GMTimeChallenge : GameMode
 			// A failed run pays half the previous level's reward, and a failure on level 1 pays 0.
 			// The bonuses apply only when this is positive; the collected coins are always paid.
 			int cashEarned = challengeLevel > 1 ? (int)(GameBalance.getTimeChallengeReward(challengeLevel-1) * 0.5f) : 0;
-            int cEVal = collectedCoins * 3;
+            int cEVal = collectedCoins * GameBalance.eCoinValue;
             if(cashEarned > 0)
 			{
 	            bool bonusEnabled = true;
@@ -349,13 +349,13 @@ public class GMTimeChallenge : GameMode
     {
         // Adds the time-left bonus to the score, leaving scoreTaken as it is, so a second call
         // gives the same result. Example: 12.4 s on level 2 gives round(12.4*2*250) = 6200.
-        float scoreWithTime = scoreTaken + (int)System.Math.Round((double)(remainingTimer * challengeLevel * 250));
+        float scoreWithTime = scoreTaken + (int)System.Math.Round((double)(remainingTimer * challengeLevel * GameBalance.ScoreTimeRemainedPerSec));
 
 
 
         // The game-mode bonus multiplies only the time part. Example: 5000 + (40 s*10)*1.10 =
         // 5440.
-        float highScore = scoreWithTime + (ingameTimeElapsed * 10)*(1 + (float)GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()]*0.01f);
+        float highScore = scoreWithTime + (ingameTimeElapsed * GameBalance.ScoreIngameTimeMultiplier)*(1 + (float)GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()]*0.01f);
 
         
         rData.scoreVals[0] = (int)highScore;
@@ -427,7 +427,7 @@ public class GMTimeChallenge : GameMode
 
 		// On success the full level reward plus 3 per coin is paid, and the bonus applies to the
 		// whole sum. Example: 200 + 10*3 = 230, with 20% -> 276.
-		int cashEarned = GameBalance.getTimeChallengeReward(this.challengeLevel)  + (collectedCoins * 3);
+		int cashEarned = GameBalance.getTimeChallengeReward(this.challengeLevel)  + (collectedCoins * GameBalance.eCoinValue);
         rData.coinVals[0] = cashEarned;
 		if(debugMode)
         {

@@ -51,7 +51,7 @@ public class TimeChallengeFinishGUI : Popup
 		
 		float distLimit = GameBalance.getTimeChallengeDistLimit(chLevel + 1);
 		// The time shown for the next stage is always 30 seconds.
-		int timeLimit = 30;
+		int timeLimit = (int)GameBalance.TimeChallengeTimeLimit;
 		challengeInfoLbl.text = "DISTANCE: " + Constants.COLORCODES[1] + distLimit + "</color>          TIME: " + Constants.COLORCODES[1] + timeLimit + "</color> SECONDS";
 		challengeStateLbl.text = Constants.COLORCODES[1] + "STAGE COMPLETED!</color>";
 		
