@@ -276,7 +276,7 @@ public class GMTimeChallenge : GameMode
             if(cashEarned > 0)
 			{
 	            bool bonusEnabled = true;
-	            if(User.Instance.getMap() == 0 && !User.Instance.isCityBonusEnabled())
+	            if(User.Instance.getMap() == (int)Road.eRoadTheme.City && !User.Instance.isCityBonusEnabled())
 	            {
 	                bonusEnabled = false;
 	            }
@@ -362,7 +362,7 @@ public class GMTimeChallenge : GameMode
         
         int mapId = User.Instance.getMap();
         bool bonusEnabled = true;
-        if(mapId == 0 && !User.Instance.isCityBonusEnabled())
+        if(mapId == (int)Road.eRoadTheme.City && !User.Instance.isCityBonusEnabled())
         {
             bonusEnabled = false;
         }
@@ -408,7 +408,7 @@ public class GMTimeChallenge : GameMode
         
         int mapId = User.Instance.getMap();
         bool bonusEnabled = true;
-        if(mapId == 0 && !User.Instance.isCityBonusEnabled())
+        if(mapId == (int)Road.eRoadTheme.City && !User.Instance.isCityBonusEnabled())
         {
             bonusEnabled = false;
         }

@@ -972,7 +972,7 @@ public class GameMode {
         bool isCityBonusEnabled = true;
         // Only map 0 can lose its theme bonus, and only when the user's city bonus is off. It then
         // counts as 0 for both score and cash.
-        if(map == 0 && !User.Instance.isCityBonusEnabled())
+        if(map == (int)Road.eRoadTheme.City && !User.Instance.isCityBonusEnabled())
         {
             isCityBonusEnabled = false;
         }

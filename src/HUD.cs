@@ -100,7 +100,7 @@ public class HUD : WindowGUI
         int mode = User.Instance.getGameMode();
         // Mode 3 shows the slider, paints the distance green and moves the part-found label to
         // partFoundDummyPos. Other modes hide the in-game timer.
-        if(mode == 3)
+        if(mode == (int)eGameModes.TimeChallenge)
         {
             distanceLbl.color = new Color(0.0f, 1.0f, 0.0f);
             timeTrialSlider.gameObject.SetActive(true);

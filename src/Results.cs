@@ -51,7 +51,7 @@ public class Results : Popup {
 
 		// The button is hidden when no rewarded ad is ready, when the reward is already doubled,
 		// or in game mode 3.
-		bool hideDoubleRewardBtn = !AdManager.Instance.canShowRewardedVideoAd() || Gamelogic.GM().IsRewardDoubled || gameMode == 3;
+		bool hideDoubleRewardBtn = !AdManager.Instance.canShowRewardedVideoAd() || Gamelogic.GM().IsRewardDoubled || gameMode == (int)eGameModes.TimeChallenge;
 		if (hideDoubleRewardBtn) {
 			doubleRewBtn.gameObject.SetActive(false);
 		}
@@ -165,7 +165,7 @@ public class Results : Popup {
 
 		int reward = rsData.coinVals[4];
 		// The coin total is stored in PlayerPrefs under these keys before the ad starts.
-		PlayerPrefs.SetInt("RewardType", 1);
+		PlayerPrefs.SetInt("RewardType", (int)Constants.eVideoRewards.DoubleReward);
 		PlayerPrefs.SetInt("dReward", reward);
 		
 		// The button is hidden right away, so a second tap cannot request another ad.

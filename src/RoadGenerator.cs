@@ -184,7 +184,7 @@ public class RoadGenerator : MonoBehaviour
             if (actZ >= nextRoadObjectDist)
             {
                 nextRoad.generateRoadObjectPattern(actZ);
-                nextRoadObjectDist = actZ + 100;
+                nextRoadObjectDist = actZ + GameBalance.roadPatternGenDist;
             }
             // actZ is the z where the next piece will begin.
             actZ += nextRoad.length;
@@ -349,8 +349,8 @@ public class RoadGenerator : MonoBehaviour
     {
         // No clouds below graphics quality 2 or on map 2. In that case clouds stays null and
         // updateClouds and resetClouds do nothing.
-        if (User.Instance.GraphicsQuality < 2) return;
-		if (User.Instance.getMap () == 2) {
+        if (User.Instance.GraphicsQuality < (int)Constants.eGraphicsQuality.High) return;
+		if (User.Instance.getMap () == (int)Road.eRoadTheme.Hills) {
 			return;
 		}
 

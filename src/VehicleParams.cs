@@ -365,7 +365,7 @@ public class VehicleParams
 	public static int getVehilceBonusVal(int vID, int targetPerk)
 	{
 		int vCat = (int)vehicleParamss[vID].vehicleClass;
-		if(vCat == 3)
+		if(vCat == (int)eVehicleClass.PREMIUM)
 		{
 			int perk = (int)vehicleParamss[vID].perk;
 			if(perk != targetPerk)
