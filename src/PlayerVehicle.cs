@@ -45,11 +45,11 @@ public class PlayerVehicle : Vehicle{
     private bool wasIngame;
 
 	[HideInInspector]
-	public int[] inputs 						= new int[4];
+	public int[] inputs 						= new int[(int)eInputs.Max];
 	/// <summary>
 	/// Seconds each button has been held. Only the steering ramp reads these.
 	/// </summary>
-	private float[] inputTimers					= new float[4];
+	private float[] inputTimers					= new float[(int)eInputs.Max];
 
 	private bool isAnimBack;
 
@@ -355,29 +355,29 @@ public class PlayerVehicle : Vehicle{
         bool accelerated = false;
 		
 		// For the first 0.1 s of a steering hold, force is 0.5, then 1.0.
-		if (inputs[2] == 1)
+		if (inputs[(int)eInputs.TurnLeft] == 1)
 		{
-			inputTimers[2] += Time.deltaTime;
-			float force = inputTimers[2] <= 0.1f ? 0.5f : 1.0f;
+			inputTimers[(int)eInputs.TurnLeft] += Time.deltaTime;
+			float force = inputTimers[(int)eInputs.TurnLeft] <= 0.1f ? 0.5f : 1.0f;
 			
 			turnLeft(force);
 		}
 		
-		if (inputs[3] == 1)
+		if (inputs[(int)eInputs.TurnRight] == 1)
 		{
-			inputTimers[3] += Time.deltaTime;
-			float force = inputTimers[3] <= 0.1f ? 0.5f : 1.0f;
+			inputTimers[(int)eInputs.TurnRight] += Time.deltaTime;
+			float force = inputTimers[(int)eInputs.TurnRight] <= 0.1f ? 0.5f : 1.0f;
 			
 			turnRight(force);
 		}
 		
-		if (inputs[0] == 1)
+		if (inputs[(int)eInputs.Accelerate] == 1)
 		{
             accelerated = true;
 			accelerate();
 		}
 		
-		if (inputs[1] == 1)
+		if (inputs[(int)eInputs.Brake] == 1)
 		{
 			braking();
 		}
@@ -387,28 +387,28 @@ public class PlayerVehicle : Vehicle{
 		}
 		
 		// if the button is released, we need to reset the timer
-		if (inputs[2] == 2)
+		if (inputs[(int)eInputs.TurnLeft] == 2)
 		{
 			straightMove();
-			inputs[2] = 0;
+			inputs[(int)eInputs.TurnLeft] = 0;
 		}
 	
-		if (inputs[3] == 2)
+		if (inputs[(int)eInputs.TurnRight] == 2)
 		{
 			straightMove();
-			inputs[3] = 0;
+			inputs[(int)eInputs.TurnRight] = 0;
 		}
 
-        if (inputs[0] == 2)
+        if (inputs[(int)eInputs.Accelerate] == 2)
         {
             motorbraking();
-            inputs[0] = 0;
+            inputs[(int)eInputs.Accelerate] = 0;
         }
 		
-		if (inputs[1] == 2)
+		if (inputs[(int)eInputs.Brake] == 2)
 		{
 			motorbraking();
-			inputs[1] = 0;
+			inputs[(int)eInputs.Brake] = 0;
 		}
 		
         // This runs on every frame accelerate is not held. On the frame accelerate is released,
