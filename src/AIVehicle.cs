@@ -201,12 +201,12 @@ public class AIVehicle : Vehicle {
   /// Has a side effect: each failed roll raises the shared chance by 5, so call it once per car.
   /// </summary>
   public bool canPlayRadio() {
-	  bool baseCondite = trafficDir == 1 && !TrafficGenerator.isRadioPlay;
+	  bool baseCondition = trafficDir == 1 && !TrafficGenerator.isRadioPlay;
 	  bool chanceCondition = UnityEngine.Random.Range(0, 100) <= TrafficGenerator.radioPlayChance;
-	  if (baseCondite && !chanceCondition) {
+	  if (baseCondition && !chanceCondition) {
 		  TrafficGenerator.radioPlayChance += 5; 
 	  }
-	  return baseCondite && chanceCondition; 
+	  return baseCondition && chanceCondition; 
   }
   
   public override void startEngine() {

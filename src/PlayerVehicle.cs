@@ -475,10 +475,10 @@ public class PlayerVehicle : Vehicle{
 					interval[0] = limits[i - 1];
 					interval[1] = limits[i];
 				}
-				float interm0 = (speedNow - interval[0]) / (interval[1] - interval[0]);
-				float maxPitch = 1.25f;
-				float interm1 = i <= 1 ? 1.0f + interm0 : Mathf.Max(maxPitch, 1.0f + interm0);
-				audioSource.pitch = interm1;
+				float bandProgress = (speedNow - interval[0]) / (interval[1] - interval[0]);
+				float minPitch = 1.25f;
+				float pitch = i <= 1 ? 1.0f + bandProgress : Mathf.Max(minPitch, 1.0f + bandProgress);
+				audioSource.pitch = pitch;
 				
 				break;
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class RevivePopup : Popup {
-	private const float eCTime = 5f;
+	private const float eCountDownTime = 5f;
 
 	public Text reviveCountDownLbl;
 	public Text revivePriceLbl;
@@ -22,7 +22,7 @@ public class RevivePopup : Popup {
 		set { _isCountDownEnabled = value; }
 	}
 
-	private float countDownTimer = eCTime;
+	private float countDownTimer = eCountDownTime;
 
 	public override void create() {
 		setScaleX();
@@ -34,7 +34,7 @@ public class RevivePopup : Popup {
 		// While paused, the timer stays at the full 5 s, so enabling it again starts a fresh
 		// countdown.
 		if (!_isCountDownEnabled) {
-			countDownTimer = eCTime;
+			countDownTimer = eCountDownTime;
 			return;
 		}
 		if (countDownTimer <= 0f) {

@@ -127,23 +127,23 @@ public class RoadGenerator : MonoBehaviour
     {
         // Pieces are only marked here and removed after the loop, so indices stay valid while
         // iterating.
-        int[] remo = new int[actualRoads.Count];
+        int[] toRemove = new int[actualRoads.Count];
 
         float new_gen_dist = GENERATE_DISTANCE;
         for (int i = 0; i < actualRoads.Count; i++)
         {
-            float tmp_m_dist = actualRoads[i].getRoadTransform().position.z + actualRoads[i].length;
-            if (dist > tmp_m_dist + eMinRemoveRoadDistance)
+            float roadEndZ = actualRoads[i].getRoadTransform().position.z + actualRoads[i].length;
+            if (dist > roadEndZ + eMinRemoveRoadDistance)
             {
                 actualRoads[i].deactivate(false);
                 addRoadToPool((int)actualRoads[i].roadType, actualRoads[i]);
-                remo[i] = 1;
+                toRemove[i] = 1;
             }
             else
             {
-                remo[i] = 0;
+                toRemove[i] = 0;
 
-                if (dist < tmp_m_dist)
+                if (dist < roadEndZ)
                 {
                     if (dist >= actualRoads[i].getRoadTransform().position.z)
                     {
@@ -151,9 +151,9 @@ public class RoadGenerator : MonoBehaviour
                     }
                 }
 
-                if (dist < tmp_m_dist)
+                if (dist < roadEndZ)
                 {
-                    new_gen_dist -= Mathf.Min(tmp_m_dist - dist, actualRoads[i].length);
+                    new_gen_dist -= Mathf.Min(roadEndZ - dist, actualRoads[i].length);
                 }
             }
         }
@@ -162,7 +162,7 @@ public class RoadGenerator : MonoBehaviour
         // Removing back to front keeps the lower indices unchanged by RemoveAt.
         for (int j = max - 1; j >= 0; j--)
         {
-            if (remo[j] == 1)
+            if (toRemove[j] == 1)
             {
                 actualRoads.RemoveAt(j);
             }

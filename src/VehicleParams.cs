@@ -364,8 +364,8 @@ public class VehicleParams
 	/// </summary>
 	public static int getVehilceBonusVal(int vID, int targetPerk)
 	{
-		int vCat = (int)vehicleParamss[vID].vehicleClass;
-		if(vCat == (int)eVehicleClass.PREMIUM)
+		int vClass = (int)vehicleParamss[vID].vehicleClass;
+		if(vClass == (int)eVehicleClass.PREMIUM)
 		{
 			int perk = (int)vehicleParamss[vID].perk;
 			if(perk != targetPerk)
