@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 8-11: the race as a player drives it with the HUD's pedals and arrows (or tilt), the time
+/// The race as a player drives it with the HUD's pedals and arrows (or tilt), the time
 /// challenge's stages, the pause menu, and crash, revive and results. Long drives go through
 /// drive(), a simple driver on the HUD's buttons; the traffic it meets follows from the fixed
 /// Random seed, so a change in what draws random numbers can change a route.

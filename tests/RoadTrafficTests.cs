@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules of the race's road and traffic (issue 7): lanes, road pieces laid ahead and recycled
+/// The rules of the race's road and traffic: lanes, road pieces laid ahead and recycled
 /// behind, traffic ahead in the lanes and directions of the mode and removed behind, passed road
 /// blocks counted once, and the two-way high score on its own map list.
 /// </summary>
