@@ -232,7 +232,7 @@ public class AIVehicle : Vehicle {
 		var playerZ = _playerVeh.transform.position.z;
   	    // Removes the car once the player is 30 units past it, or once it is further ahead than
   	    // the road is generated.
-  	    if (playerZ > myZ + eCheckChangeLaneDistAgain || playerZ + RoadGenerator.Instance.GENERATE_DISTANCE < myZ) {
+  	    if (playerZ > myZ + 30.0f || playerZ + RoadGenerator.Instance.GENERATE_DISTANCE < myZ) {
     		 destroyCar();
     		 return;
     	}
@@ -416,7 +416,7 @@ public class AIVehicle : Vehicle {
 	isCrashed = true;
 	setSoftShadowEnable(false);
 	rb.constraints = RigidbodyConstraints.None;
-	rb.AddExplosionForce(15000.0f, rb.position + new Vector3(UnityEngine.Random.Range(1.5f,3.0f) * trafficDir, 0.0f, -5.0f), eNextChangeLaneOffset, UnityEngine.Random.Range(0.2f, 1.2f), ForceMode.Impulse);
+	rb.AddExplosionForce(15000.0f, rb.position + new Vector3(UnityEngine.Random.Range(1.5f,3.0f) * trafficDir, 0.0f, -5.0f), 100.0f, UnityEngine.Random.Range(0.2f, 1.2f), ForceMode.Impulse);
 	StartCoroutine(colliderOff(colliderOffDelay));
   }
   
