@@ -50,9 +50,9 @@ public class GMFreeRide : GameMode
 			return;
 		}
 		
-		Constants.eLayers lr = (Constants.eLayers)collision.gameObject.layer;
+		Constants.eLayers layer = (Constants.eLayers)collision.gameObject.layer;
 		
-		switch(lr)
+		switch(layer)
 		{
 		case Constants.eLayers.TrafficVehicles:
 		case Constants.eLayers.Train:

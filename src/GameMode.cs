@@ -714,8 +714,8 @@ public class GameMode {
             }
             else
             {
-                Vector3 posing = playerVehicle.transform.position;
-                GUI2D.Instance.Hud().updateCollectedCoins(posing, coinCollectToShow);
+                Vector3 playerPos = playerVehicle.transform.position;
+                GUI2D.Instance.Hud().updateCollectedCoins(playerPos, coinCollectToShow);
             }
        }
            
@@ -1093,20 +1093,20 @@ public class GameMode {
         // The stored helper value carries the metres left under a full 1000 between rounds, so
         // distance is never lost to rounding. Example: 800 stored plus 2350 driven gives 3150, so
         // the count rises by 3 and 150 is kept.
-        float tmpMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_2");
+        float storedMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_2");
 
-        float temp = distTaken + tmpMeter;
-        val = (int)(temp * 0.001f);
-        float remainingMeter = temp - (val * 1000);
+        float totalMeter = distTaken + storedMeter;
+        val = (int)(totalMeter * 0.001f);
+        float remainingMeter = totalMeter - (val * 1000);
 
         User.Instance.setAchievementHelperData("YOUR_ACHIEVEMENT_ID_2", remainingMeter);
         GameServicesManager.Instance.increaseAchievement("YOUR_ACHIEVEMENT_ID_2", val);
 
-        tmpMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_3");
+        storedMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_3");
 
-        temp = distTaken + tmpMeter;
-        val = (int)(temp * 0.001f);
-        remainingMeter = temp - (val * 1000);
+        totalMeter = distTaken + storedMeter;
+        val = (int)(totalMeter * 0.001f);
+        remainingMeter = totalMeter - (val * 1000);
         User.Instance.setAchievementHelperData("YOUR_ACHIEVEMENT_ID_3", remainingMeter);
         GameServicesManager.Instance.increaseAchievement("YOUR_ACHIEVEMENT_ID_3", val);
 
