@@ -140,7 +140,7 @@ public class AIVehicle : Vehicle {
 	  
 	  // Braking look-ahead differs per car; checkObstacles raises it to length + 4 when shorter
 	  // than the car.
-	  baseCheckDist = (float)(UnityEngine.Random.Range(VehicleParams.AIBrakingDistance[0], VehicleParams.AIBrakingDistance[1]));
+	  baseCheckDist = UnityEngine.Random.Range(VehicleParams.AIBrakingDistance[0], VehicleParams.AIBrakingDistance[1]);
 	  
 	  vehicleCommonParams.MinSpeedLimit = 0;
 	  
@@ -201,12 +201,12 @@ public class AIVehicle : Vehicle {
   /// Has a side effect: each failed roll raises the shared chance by 5, so call it once per car.
   /// </summary>
   public bool canPlayRadio() {
-	  bool baseCondite = trafficDir == 1 && !TrafficGenerator.isRadioPlay;
+	  bool baseCondition = trafficDir == 1 && !TrafficGenerator.isRadioPlay;
 	  bool chanceCondition = UnityEngine.Random.Range(0, 100) <= TrafficGenerator.radioPlayChance;
-	  if (baseCondite && !chanceCondition) {
+	  if (baseCondition && !chanceCondition) {
 		  TrafficGenerator.radioPlayChance += 5; 
 	  }
-	  return baseCondite && chanceCondition; 
+	  return baseCondition && chanceCondition; 
   }
   
   public override void startEngine() {
@@ -232,7 +232,7 @@ public class AIVehicle : Vehicle {
 		var playerZ = _playerVeh.transform.position.z;
   	    // Removes the car once the player is 30 units past it, or once it is further ahead than
   	    // the road is generated.
-  	    if (playerZ > myZ + eCheckChangeLaneDistAgain || playerZ + RoadGenerator.Instance.GENERATE_DISTANCE < myZ) {
+  	    if (playerZ > myZ + 30.0f || playerZ + RoadGenerator.Instance.GENERATE_DISTANCE < myZ) {
     		 destroyCar();
     		 return;
     	}
@@ -416,7 +416,7 @@ public class AIVehicle : Vehicle {
 	isCrashed = true;
 	setSoftShadowEnable(false);
 	rb.constraints = RigidbodyConstraints.None;
-	rb.AddExplosionForce(15000.0f, rb.position + new Vector3(UnityEngine.Random.Range(1.5f,3.0f) * trafficDir, 0.0f, -5.0f), eNextChangeLaneOffset, UnityEngine.Random.Range(0.2f, 1.2f), ForceMode.Impulse);
+	rb.AddExplosionForce(15000.0f, rb.position + new Vector3(UnityEngine.Random.Range(1.5f,3.0f) * trafficDir, 0.0f, -5.0f), 100.0f, UnityEngine.Random.Range(0.2f, 1.2f), ForceMode.Impulse);
 	StartCoroutine(colliderOff(colliderOffDelay));
   }
   

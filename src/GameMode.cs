@@ -38,12 +38,12 @@ public class GameMode {
 
     protected int nearMisses;
     protected int nearMissesTotal;
-    protected float nearMissTimer = 5f;
+    protected float nearMissTimer = GameBalance.NearMissTimeLimit;
     public static float ingameGlobalTimeElapsed = 0f;
     protected float ingameTimeElapsed;
 
     protected float officialCarTimer = 0f;
-    protected int officialCarChance = 30;
+    protected int officialCarChance = GameBalance.eOfficialCarSpawnChance;
 
     /// <summary>
     /// 0 means not yet paid, 1 means paid, and 2 means the reward was doubled. createResults pays
@@ -66,11 +66,11 @@ public class GameMode {
 
     public bool IsScoreWasEarned
     {
-        get { return scoreEarnedState == (int)1; }
+        get { return scoreEarnedState == 1; }
     }
     public bool IsRewardDoubled
     {
-        get { return scoreEarnedState == (int)2; }
+        get { return scoreEarnedState == 2; }
     }
     public int RewardDoubled
     {
@@ -180,7 +180,7 @@ public class GameMode {
         reviveCounter = 0;
         nearMisses = 0;
         nearMissesTotal = 0;
-        nearMissTimer = 5f;
+        nearMissTimer = GameBalance.NearMissTimeLimit;
 
         mapPartsFound = 0;
         carPartsFound = 0;
@@ -260,7 +260,7 @@ public class GameMode {
 
     void resetOfficialCarParams()
     {
-        officialCarChance = 30;
+        officialCarChance = GameBalance.eOfficialCarSpawnChance;
         officialCarTimer = 0f;
         officialCarStartTimer = 0f;
         officialHudTimer = 0f;        
@@ -469,7 +469,7 @@ public class GameMode {
             }
         }
 
-        if (officialCarTimer > 30f)
+        if (officialCarTimer > GameBalance.eOfficialCarTimePeriodInSec)
         {
             officialCarTimer = 0f;
             // Every 30 seconds one roll of 0..99 is made; a roll above officialCarChance starts
@@ -479,7 +479,7 @@ public class GameMode {
             {
                 startSpawnOfficialCar();
             }
-            officialCarChance = 30;
+            officialCarChance = GameBalance.eOfficialCarSpawnChance;
         }
     }
 
@@ -495,7 +495,7 @@ public class GameMode {
 
         // 5 points per unit driven, plus 200 points per second at high speed. Example: 1 unit in a
         // 0.02 s fast frame gives 5 + 4.
-        float val = distDiff * 5f;
+        float val = distDiff * GameBalance.ScoreDistanceMultiplier;
         addScore(val);
 
         float dtPart = Time.deltaTime;
@@ -503,7 +503,7 @@ public class GameMode {
         {
             hiSpeedTimeTaken += dtPart;
             hiSpeedTimeTakenTotal += dtPart;
-            val = dtPart * 200f;
+            val = dtPart * GameBalance.ScoreHiSpeedMultiplier;
             addScore(val);
 
             MissionManager.Instance.sendEvent(eMissionParamType.HiSpeedTime, dtPart);
@@ -557,7 +557,7 @@ public class GameMode {
 
                     if (!aiV.IsBustedByVehicle)
                     {
-                        GUI2D.Instance.Hud().setBustedCarVal(aiV.transform.position, 100, new Color(1f, 0.5f, 0.5f));
+                        GUI2D.Instance.Hud().setBustedCarVal(aiV.transform.position, GameBalance.BustedVehicleCrashReward, new Color(1f, 0.5f, 0.5f));
                         aiV.IsBustedByVehicle = true;
                         SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.fx_Game_Car_Crash_1);
                         mHelper.carSwipedOut++;
@@ -635,7 +635,7 @@ public class GameMode {
                 if (_addedUpWidths < _distX)
                 {
                     float _distSideMinus = Mathf.Abs(_distX - _addedUpWidths);
-                    if (_distSideMinus <= 0.45f)
+                    if (_distSideMinus <= GameBalance.NearMissDistance)
                     {   //near miss
                         // The flag keeps one vehicle from scoring twice.
                         listTraffic[i].NearMissed = true;
@@ -644,12 +644,12 @@ public class GameMode {
                         // The reward grows 100 per miss in the current streak and is capped at
                         // 1000 from the 10th miss on. Reaching zero on nearMissTimer ends the
                         // streak.
-                        int score = Mathf.Min(1000, 100 * nearMisses);
+                        int score = Mathf.Min(GameBalance.ScoreNearMissMax, GameBalance.ScoreNearMiss * nearMisses);
                         addScore(score);
                         GUI2D.Instance.Hud().setNearMiss(playerVehicle.transform.position, score);
                         MissionManager.Instance.sendEvent(eMissionParamType.NearMiss, 1f);
                         SoundManager.Instance.PlayRandom2D(SoundManager.eSoundClip2D.fx_NearMiss_1, 3);
-                        nearMissTimer = 5f;
+                        nearMissTimer = GameBalance.NearMissTimeLimit;
                     }
                 }
             }
@@ -671,17 +671,17 @@ public class GameMode {
                 if (_addedUpWidths < _distX)
                 {
                     float _distSideMinus = Mathf.Abs(_distX - _addedUpWidths);
-                    if (_distSideMinus <= 0.45f)
+                    if (_distSideMinus <= GameBalance.NearMissDistance)
                     {   //near miss
                         nonTrafficAreas[i].NearMissed = true;
                         nearMisses++;
                         nearMissesTotal++;
-                        int score = Mathf.Min(1000, 100 * nearMisses);
+                        int score = Mathf.Min(GameBalance.ScoreNearMissMax, GameBalance.ScoreNearMiss * nearMisses);
                         addScore(score);
                         GUI2D.Instance.Hud().setNearMiss(playerVehicle.transform.position, score);
                         MissionManager.Instance.sendEvent(eMissionParamType.NearMiss, 1f);
                         SoundManager.Instance.PlayRandom2D(SoundManager.eSoundClip2D.fx_NearMiss_1, 3);
-                        nearMissTimer = 5f;                        
+                        nearMissTimer = GameBalance.NearMissTimeLimit;                        
                     }
                 }
             }
@@ -714,8 +714,8 @@ public class GameMode {
             }
             else
             {
-                Vector3 posing = playerVehicle.transform.position;
-                GUI2D.Instance.Hud().updateCollectedCoins(posing, coinCollectToShow);
+                Vector3 playerPos = playerVehicle.transform.position;
+                GUI2D.Instance.Hud().updateCollectedCoins(playerPos, coinCollectToShow);
             }
        }
            
@@ -965,14 +965,14 @@ public class GameMode {
 
         // The base score adds 10 points per second of play, scaled by the game-mode bonus percent.
         // Example: 5000 score, 60 s and a 20% bonus give 5000 + 600 * 1.2 = 5720.
-        float score = scoreTaken + (ingameTimeElapsed) * 10f * (1f + GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()] * 0.01f);
+        float score = scoreTaken + (ingameTimeElapsed) * GameBalance.ScoreIngameTimeMultiplier * (1f + GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()] * 0.01f);
         rData.scoreVals[0] = (int)score;
 
         int map = User.Instance.getMap();
         bool isCityBonusEnabled = true;
         // Only map 0 can lose its theme bonus, and only when the user's city bonus is off. It then
         // counts as 0 for both score and cash.
-        if(map == 0 && !User.Instance.isCityBonusEnabled())
+        if(map == (int)Road.eRoadTheme.City && !User.Instance.isCityBonusEnabled())
         {
             isCityBonusEnabled = false;
         }
@@ -995,7 +995,7 @@ public class GameMode {
 
         // The final score applies the summed map, vehicle and class percents to the base. Example:
         // 5720 with a 15% total gives round(6578.0) = 6578.
-        co = (int)System.Math.Round((float)(rData.scoreVals[0] * (1f + ((float)total * 0.01f))));
+        co = (int)System.Math.Round(rData.scoreVals[0] * (1f + ((float)total * 0.01f)));
         rData.scoreVals[4] = co;
 
         rData.wasHiScore = setHiScore(co);
@@ -1028,7 +1028,7 @@ public class GameMode {
         // The base cash is 0.6% of the base score plus 3 per coin picked up on the road. Example:
         // score 5720 and 10 coins give 34 + 30 = 64.
         int cashOnly = (int)(sVal * 0.01f * 0.6f);
-        cashOnly += collectedCoins * 3;
+        cashOnly += collectedCoins * GameBalance.eCoinValue;
         rData.coinVals[0] = cashOnly;
         if (debugMode)
         {
@@ -1038,7 +1038,7 @@ public class GameMode {
 
         // Applies the summed reward percents, then doubles if the bonus item is owned. Example: 64
         // with 10% gives 70, and 140 with the item.
-        int newCash = (int)System.Math.Round((float)(cashOnly * (1f + ((float)total * 0.01f))));
+        int newCash = (int)System.Math.Round(cashOnly * (1f + ((float)total * 0.01f)));
         if (User.Instance.hasBonusItem((int)StoreManager.eBonusItem.x2_Coins_AfterRound))
             newCash *= 2;
         rData.coinVals[4] = newCash;
@@ -1093,20 +1093,20 @@ public class GameMode {
         // The stored helper value carries the metres left under a full 1000 between rounds, so
         // distance is never lost to rounding. Example: 800 stored plus 2350 driven gives 3150, so
         // the count rises by 3 and 150 is kept.
-        float tmpMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_2");
+        float storedMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_2");
 
-        float temp = distTaken + tmpMeter;
-        val = (int)(temp * 0.001f);
-        float remainingMeter = temp - (val * 1000);
+        float totalMeter = distTaken + storedMeter;
+        val = (int)(totalMeter * 0.001f);
+        float remainingMeter = totalMeter - (val * 1000);
 
         User.Instance.setAchievementHelperData("YOUR_ACHIEVEMENT_ID_2", remainingMeter);
         GameServicesManager.Instance.increaseAchievement("YOUR_ACHIEVEMENT_ID_2", val);
 
-        tmpMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_3");
+        storedMeter = User.Instance.getAchievementHelperData("YOUR_ACHIEVEMENT_ID_3");
 
-        temp = distTaken + tmpMeter;
-        val = (int)(temp * 0.001f);
-        remainingMeter = temp - (val * 1000);
+        totalMeter = distTaken + storedMeter;
+        val = (int)(totalMeter * 0.001f);
+        remainingMeter = totalMeter - (val * 1000);
         User.Instance.setAchievementHelperData("YOUR_ACHIEVEMENT_ID_3", remainingMeter);
         GameServicesManager.Instance.increaseAchievement("YOUR_ACHIEVEMENT_ID_3", val);
 
