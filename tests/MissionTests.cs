@@ -83,10 +83,10 @@ public abstract class MissionTest : GameTest
 	}
 }
 
-public class MissionJobTest : MissionTest
+public class MissionRoundTest : MissionTest
 {
 	/// <summary>
-	/// Job 12: race events advance the missions, a completed one is announced in the race, the end
+	/// Race events advance the missions, a completed one is announced in the race, the end
 	/// of the round pays each reward kind and brings new missions, and the completions unlock Time
 	/// Challenge.
 	/// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 17: the profile is saved (zipped, encrypted) and loaded on the next start; a damaged save
+/// The profile is saved (zipped, encrypted) and loaded on the next start; a damaged save
 /// falls back to the backup; an older save is upgraded.
 /// </summary>
 public class ProfileTests : GameTest

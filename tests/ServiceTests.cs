@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the game's paths through the stand-ins of ads, store billing and sound. The free-coin
+/// The game's paths through the stand-ins of ads, store billing and sound. The free-coin
 /// video is in ShopTests, the offer videos in OfferTests.
 /// </summary>
 public class ServiceTests : GameTest
