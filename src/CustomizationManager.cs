@@ -43,7 +43,7 @@ public class CustomizationManager
         if (itemData == null)
             return;
 
-        ItemCarDataContainer itemCarContainer = (ItemCarDataContainer)JsonUtility.FromJson<ItemCarDataContainer>(itemData.text);
+        ItemCarDataContainer itemCarContainer = JsonUtility.FromJson<ItemCarDataContainer>(itemData.text);
 
         for (int i = 0, iL = itemCarContainer.carDatas.Count; i < iL; ++i)
         {

@@ -23,7 +23,7 @@ public class Rim : MonoBehaviour
 	void Awake()
 	{
 		// The renderer is expected on the first child. If it is missing, baseMaterial stays unset.
-		mRenderer = (MeshRenderer)transform.GetChild(0).GetComponent<MeshRenderer>();
+		mRenderer = transform.GetChild(0).GetComponent<MeshRenderer>();
 		
 		if(mRenderer != null)	baseMaterial = mRenderer.material;
 	}
