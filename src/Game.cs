@@ -53,7 +53,7 @@ public class Game : MonoBehaviour
 	{
 		GUI2D.Instance.DestroyHUD();
 		GUI2D.Instance.CreateLoading(false);
-		SceneManager.LoadScene(1);
+		SceneManager.LoadScene((int)Constants.eSceneIndex.eSI_MenuScene);
 		if (!GameServicesManager.Instance.isLoggedIn())
 		{
 			GameServicesManager.Instance.tryToLogin();
@@ -123,7 +123,7 @@ public class Game : MonoBehaviour
 			{
 				AdmobAd.Instance.refreshBanner(false, false);
 			}
-			SceneManager.LoadScene(1);
+			SceneManager.LoadScene((int)Constants.eSceneIndex.eSI_MenuScene);
 			if (!GameServicesManager.Instance.isLoggedIn())
 			{
 				GameServicesManager.Instance.tryToLogin();
@@ -176,7 +176,7 @@ public class Game : MonoBehaviour
 	private void onSceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
 	{
 		this.Log("OnSceneLoaded - " + scene.name);
-		if (scene.buildIndex != 1)
+		if (scene.buildIndex != (int)Constants.eSceneIndex.eSI_MenuScene)
 		{
 			if (scene.buildIndex == 3)
 			{
