@@ -335,7 +335,7 @@ public class User {
     /// case.
     /// </summary>
     public int getVehicleActPaintJob(int vID) {
-        List<VehicleItemData> itemsArr = getVehicleItems(vID, 1);
+        List<VehicleItemData> itemsArr = getVehicleItems(vID, (int)Constants.eVehicleItemAttach.ATTACH);
         int l = itemsArr.Count;
         int att = (int)Constants.eVehicleAttachItems.REGULAR_PJ;
         for (int i = 0; i < l; i++) {
@@ -347,7 +347,7 @@ public class User {
         return att;
     }
     public int getVehicleActRim(int vID) {
-        List<VehicleItemData> itemsArr = getVehicleItems(vID, 1);
+        List<VehicleItemData> itemsArr = getVehicleItems(vID, (int)Constants.eVehicleItemAttach.ATTACH);
         int l = itemsArr.Count;
         int att = -1;
         for (int i = 0; i < l; i++) {
