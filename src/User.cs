@@ -76,7 +76,7 @@ public class User {
         this.data.maps.Add(mapData);
         this.data.lastSelectGameMode = 0;
         this.data.distanceTaken = 0;
-        this.data.nextPartTime = 40f;
+        this.data.nextPartTime = GameBalance.DefaultNextPartTime;
 
         for(int i = 0; i < 3; ++i) {
             this.data.missionsCompleted[i] = 0;
@@ -703,7 +703,7 @@ public class User {
             int vClass = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
             vehBonus += VehicleParams.getVehilceClassBonusVal(this.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass),
                                                                           (int)VehicleParams.eVehBonusType.NextPartTime);
-            this.data.nextPartTime = 40f + UnityEngine.Random.Range(-10f, 10f);
+            this.data.nextPartTime = GameBalance.DefaultNextPartTime + UnityEngine.Random.Range(-GameBalance.NextPartTimeRandom, GameBalance.NextPartTimeRandom);
             float minConst = Mathf.Max(0.4f, 1f - ((float)vehBonus * 0.01f));
             this.data.nextPartTime = this.data.nextPartTime * minConst;
         } else {
