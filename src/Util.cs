@@ -52,7 +52,7 @@ public static class Util
 	
 	public static float convertSpeedToHUD(float speed)
 	{
-		return speed * 5.0f;
+		return speed * GameBalance.PlayerCarSpeedMulInHUD;
 	}
 
 	public static int convertSpeed(float speed, int speedMeasureType)
