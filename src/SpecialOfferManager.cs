@@ -169,9 +169,9 @@ public class SpecialOfferManager
 	/// </summary>
 	public static bool isOfferEnabled(SpecialOffer offer)
 	{
-		if(offer.id == 0)
+		if(offer.id == (int)eSpecialOffer.SmallOffer)
 			return offer.progress != -1;
-		if(offer.id == 1)
+		if(offer.id == (int)eSpecialOffer.LargeOffer)
 			return offer.progress >= GameBalance.getSpecialOfferMissionLimit(offer.bonus);
 		
 		return true;
@@ -183,9 +183,9 @@ public class SpecialOfferManager
 		{
 			if(Instance.specialOffers[i].id == (int)offer)
 			{
-				if(Instance.specialOffers[i].id == 0)
+				if(Instance.specialOffers[i].id == (int)eSpecialOffer.SmallOffer)
 					return Instance.specialOffers[i].progress != -1;
-				if(Instance.specialOffers[i].id == 1)
+				if(Instance.specialOffers[i].id == (int)eSpecialOffer.LargeOffer)
 					return Instance.specialOffers[i].progress >= GameBalance.getSpecialOfferMissionLimit(Instance.specialOffers[i].bonus);
 			}
 		}
@@ -196,14 +196,14 @@ public class SpecialOfferManager
 	
 	public static int getOfferMissionLimit(SpecialOffer offer)
 	{
-		if(offer.id == 1)
+		if(offer.id == (int)eSpecialOffer.LargeOffer)
 			return GameBalance.getSpecialOfferMissionLimit(offer.bonus);
 		return 0;
 	}
 	
 	public static int getRemainingMissions(SpecialOffer offer)
 	{
-		if(offer.id == 1)
+		if(offer.id == (int)eSpecialOffer.LargeOffer)
 		{
 			int missionLimit = GameBalance.getSpecialOfferMissionLimit(offer.bonus);
 			// Negative progress counts as zero. With a limit of 5 and progress -1, this returns 5.
