@@ -175,8 +175,8 @@ public class User {
         try {
             // Decrypt, then unzip: the exact reverse of saveData, which zips and then encrypts.
             // Changing either side alone makes every stored save unreadable.
-            string apeByte = RC4.Decrypt(ENCRYPT_KEY, surrogateDataStr);
-            string surrogateDataStrJson = Zipper.UnzipString(apeByte);
+            string zippedDataStr = RC4.Decrypt(ENCRYPT_KEY, surrogateDataStr);
+            string surrogateDataStrJson = Zipper.UnzipString(zippedDataStr);
             Debug.Log("loadData@2 - " + surrogateDataStrJson.Length);
             UserData surrogateData = JsonUtility.FromJson<UserData>(surrogateDataStrJson);
 
@@ -208,8 +208,8 @@ public class User {
     public void saveData() {
         this.data.version = INT_DATA_VERSION;
         string surrogateDataStrJson = JsonUtility.ToJson(this.data);
-        string apeByte = Zipper.ZipString(surrogateDataStrJson);
-        string surrogateDataStr = RC4.Encrypt(ENCRYPT_KEY, apeByte);
+        string zippedDataStr = Zipper.ZipString(surrogateDataStrJson);
+        string surrogateDataStr = RC4.Encrypt(ENCRYPT_KEY, zippedDataStr);
 
         // saveTimer starts at construction time, so saves made soon after launch do not refresh
         // the backup.
