@@ -815,11 +815,11 @@ public class User {
     //  VEHICLE PARTS
     public int getRemainingVehicleParts() {
         int remainingParts = 0;
-        int myVisrvehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
+        int myVehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
         for(int i = 0; i < VehicleParams.vehicleParamss.Length; i++) {
             VehicleParams vp = VehicleParams.vehicleParamss[i];
             int vehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)i);
-            if (vp.partsRequired == 0 || vehCategory != myVisrvehCategory)
+            if (vp.partsRequired == 0 || vehCategory != myVehCategory)
                 continue;
             int cVehParts = this.getCollectedVehicleParts(i);
             remainingParts += cVehParts == -1 ? vp.partsRequired : vp.partsRequired - cVehParts;
@@ -845,11 +845,11 @@ public class User {
     /// none do.
     /// </summary>
     public int getNextVehiclePart() {
-        int myVisrvehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
+        int myVehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
         for(int i = 0; i < VehicleParams.vehicleParamss.Length; i++) {
             VehicleParams vp = VehicleParams.vehicleParamss[i];
             int vehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)i);
-            if (vp.partsRequired == 0 || vehCategory != myVisrvehCategory)
+            if (vp.partsRequired == 0 || vehCategory != myVehCategory)
                 continue;
             int cVehParts = this.getCollectedVehicleParts(i);
             int toCollectParts = cVehParts == -1 ? vp.partsRequired : vp.partsRequired - cVehParts;
