@@ -70,17 +70,17 @@ public class UniqueItem : MonoBehaviour
     /************************************************************************/
     public void specialEffectOn()
     {
-        bool prep = false;
+        bool isAnimated = false;
         switch (item)
         {
             case eUniqueItem.PoliceLights_Top:
             case eUniqueItem.YellowFlashingLight_Top:
             case eUniqueItem.Propeller_Back:
-                prep = true;
+                isAnimated = true;
                 break;
         }
         // The null check keeps repeated calls from adding a second animator.
-        if (prep && ciAnimator == null)
+        if (isAnimated && ciAnimator == null)
         {
             ciAnimator = gameObject.AddComponent<CustomItemAnimator>();
             // uItem must be set here, before the animator's Start and Update run, because both
