@@ -128,10 +128,10 @@ public class DailyBonus
     public static int GetDayDiff(DateTime day, DateTime newDay)
     {
         // Dropping the time of day means 23:50 to 00:10 the next day counts as 1.
-        DateTime now = new DateTime(day.Year, day.Month, day.Day);
+        DateTime startDay = new DateTime(day.Year, day.Month, day.Day);
         DateTime today = new DateTime(newDay.Year, newDay.Month, newDay.Day);
 
-        return (int)(today - now).TotalDays;
+        return (int)(today - startDay).TotalDays;
     }
 
     public static string getRemainingTimeStr()
