@@ -181,8 +181,8 @@ public static class GameBalance
 		
 		int bonus = SpecialOfferManager.Instance.getPriceBonus(eSpecialOfferTypes.CustomItems);
 		int discountedPrice = (int)System.Math.Round(price * (1-bonus*RewardBaseMultiplier));
-		ItemPrice item1 = new ItemPrice(price, discountedPrice, bonus);
-		return item1;
+		ItemPrice itemPrice = new ItemPrice(price, discountedPrice, bonus);
+		return itemPrice;
     }
 
     public const int TimeChallengeDefaultDist = 750;
