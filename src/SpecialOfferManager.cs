@@ -215,7 +215,7 @@ public class SpecialOfferManager
 	
 	public int getPriceBonus(eSpecialOfferTypes offer)
 	{
-		// Bonuses stack. A student with 10 and 30 active on the same type gets 50 + 10 + 30 = 90.
+		// Bonuses stack: the price cutter's 50 and active offers of 10 and 30 on this type give 90.
 		int result = User.Instance.hasBonusItem((int)StoreManager.eBonusItem.PriceCutter) ? 50 : 0;
 		
 		if(Util.isActivateNetworkConnection())
