@@ -205,8 +205,7 @@ public class Game : MonoBehaviour
 	{
 		GUI2D.Instance.CreateSpecialOffersGUI();
 		GUI2D.Instance.CreateLoading(false);
-		float wTime = 1f;
-		yield return new WaitForSeconds(wTime);
+		yield return new WaitForSeconds(1f);
 		GUI2D.Instance.DestroyLoading(true);
 		yield return new WaitForSeconds(0.3f);
 		yield break;
@@ -216,8 +215,7 @@ public class Game : MonoBehaviour
 	{
 		this.initMainMenu(true);
 		GUI2D.Instance.CreateLoading(false);
-		float wTime = 1f;
-		yield return new WaitForSeconds(wTime);
+		yield return new WaitForSeconds(1f);
 		GUI2D.Instance.DestroyLoading(true);
 		yield return new WaitForSeconds(0.3f);
 		if (User.Instance.isTutorialCompleted(Constants.eTutorial.FirstCarPurchase))
