@@ -76,7 +76,7 @@ public class User {
         this.data.maps.Add(mapData);
         this.data.lastSelectGameMode = 0;
         this.data.distanceTaken = 0;
-        this.data.nextPartTime = 40f;
+        this.data.nextPartTime = GameBalance.DefaultNextPartTime;
 
         for(int i = 0; i < 3; ++i) {
             this.data.missionsCompleted[i] = 0;
@@ -175,8 +175,8 @@ public class User {
         try {
             // Decrypt, then unzip: the exact reverse of saveData, which zips and then encrypts.
             // Changing either side alone makes every stored save unreadable.
-            string apeByte = RC4.Decrypt(ENCRYPT_KEY, surrogateDataStr);
-            string surrogateDataStrJson = Zipper.UnzipString(apeByte);
+            string zippedDataStr = RC4.Decrypt(ENCRYPT_KEY, surrogateDataStr);
+            string surrogateDataStrJson = Zipper.UnzipString(zippedDataStr);
             Debug.Log("loadData@2 - " + surrogateDataStrJson.Length);
             UserData surrogateData = JsonUtility.FromJson<UserData>(surrogateDataStrJson);
 
@@ -208,8 +208,8 @@ public class User {
     public void saveData() {
         this.data.version = INT_DATA_VERSION;
         string surrogateDataStrJson = JsonUtility.ToJson(this.data);
-        string apeByte = Zipper.ZipString(surrogateDataStrJson);
-        string surrogateDataStr = RC4.Encrypt(ENCRYPT_KEY, apeByte);
+        string zippedDataStr = Zipper.ZipString(surrogateDataStrJson);
+        string surrogateDataStr = RC4.Encrypt(ENCRYPT_KEY, zippedDataStr);
 
         // saveTimer starts at construction time, so saves made soon after launch do not refresh
         // the backup.
@@ -335,7 +335,7 @@ public class User {
     /// case.
     /// </summary>
     public int getVehicleActPaintJob(int vID) {
-        List<VehicleItemData> itemsArr = getVehicleItems(vID, 1);
+        List<VehicleItemData> itemsArr = getVehicleItems(vID, (int)Constants.eVehicleItemAttach.ATTACH);
         int l = itemsArr.Count;
         int att = (int)Constants.eVehicleAttachItems.REGULAR_PJ;
         for (int i = 0; i < l; i++) {
@@ -347,7 +347,7 @@ public class User {
         return att;
     }
     public int getVehicleActRim(int vID) {
-        List<VehicleItemData> itemsArr = getVehicleItems(vID, 1);
+        List<VehicleItemData> itemsArr = getVehicleItems(vID, (int)Constants.eVehicleItemAttach.ATTACH);
         int l = itemsArr.Count;
         int att = -1;
         for (int i = 0; i < l; i++) {
@@ -703,7 +703,7 @@ public class User {
             int vClass = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
             vehBonus += VehicleParams.getVehilceClassBonusVal(this.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass),
                                                                           (int)VehicleParams.eVehBonusType.NextPartTime);
-            this.data.nextPartTime = 40f + UnityEngine.Random.Range(-10f, 10f);
+            this.data.nextPartTime = GameBalance.DefaultNextPartTime + UnityEngine.Random.Range(-GameBalance.NextPartTimeRandom, GameBalance.NextPartTimeRandom);
             float minConst = Mathf.Max(0.4f, 1f - ((float)vehBonus * 0.01f));
             this.data.nextPartTime = this.data.nextPartTime * minConst;
         } else {
@@ -815,11 +815,11 @@ public class User {
     //  VEHICLE PARTS
     public int getRemainingVehicleParts() {
         int remainingParts = 0;
-        int myVisrvehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
+        int myVehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
         for(int i = 0; i < VehicleParams.vehicleParamss.Length; i++) {
             VehicleParams vp = VehicleParams.vehicleParamss[i];
             int vehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)i);
-            if (vp.partsRequired == 0 || vehCategory != myVisrvehCategory)
+            if (vp.partsRequired == 0 || vehCategory != myVehCategory)
                 continue;
             int cVehParts = this.getCollectedVehicleParts(i);
             remainingParts += cVehParts == -1 ? vp.partsRequired : vp.partsRequired - cVehParts;
@@ -845,11 +845,11 @@ public class User {
     /// none do.
     /// </summary>
     public int getNextVehiclePart() {
-        int myVisrvehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
+        int myVehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
         for(int i = 0; i < VehicleParams.vehicleParamss.Length; i++) {
             VehicleParams vp = VehicleParams.vehicleParamss[i];
             int vehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)i);
-            if (vp.partsRequired == 0 || vehCategory != myVisrvehCategory)
+            if (vp.partsRequired == 0 || vehCategory != myVehCategory)
                 continue;
             int cVehParts = this.getCollectedVehicleParts(i);
             int toCollectParts = cVehParts == -1 ? vp.partsRequired : vp.partsRequired - cVehParts;
