@@ -29,6 +29,6 @@ public class SpecialOffer
 	/// </summary>
 	public bool isActive()
 	{
-		return !Util.isTimeElapsed(timer, GameBalance.SpecialOfferTimeLimitsInHour[id] * Util.ONE_HOUR_IN_SEC);
+		return !Util.isTimeElapsed(timer, GameBalance.SpecialOfferTimeLimitsInHour[id] * 3600);
 	}
 }
