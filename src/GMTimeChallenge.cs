@@ -280,16 +280,16 @@ public class GMTimeChallenge : GameMode
 	            {
 	                bonusEnabled = false;
 	            }
-	            int bonusPercCity = bonusEnabled?Road.getThemeBonusVal(User.Instance.getMap(), 0) : 0; 
+	            int bonusPercCity = bonusEnabled?Road.getThemeBonusVal(User.Instance.getMap(), (int)Road.eThemeBonus.CashBonus) : 0; 
 	            int bonusTotal = bonusPercCity;
 	            rData.coinVals[1] = bonusPercCity;
 	
-	            int bonusPercVhc = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), 0);
+	            int bonusPercVhc = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.CashBonus_1);
 	            bonusTotal+= bonusPercVhc;
 	            rData.coinVals[2] = bonusPercVhc;
 	
 	            int vCat = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
-	            int bonusPercCat = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), 0);
+	            int bonusPercCat = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), (int)ePerks.CashBonus_1);
 	            bonusTotal+= bonusPercCat;
 	            rData.coinVals[3] = bonusPercCat;
 	
@@ -366,25 +366,25 @@ public class GMTimeChallenge : GameMode
         {
             bonusEnabled = false;
         }
-        int bonusPercCity = bonusEnabled?Road.getThemeBonusVal(mapId, 1): 0; 
+        int bonusPercCity = bonusEnabled?Road.getThemeBonusVal(mapId, (int)Road.eThemeBonus.ScoreBonus): 0; 
         int bonusTotal = bonusPercCity;
         rData.scoreVals[1] = bonusPercCity;
         
-        int bonusPercVhc = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), 1);
+        int bonusPercVhc = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.ScoreBonus_1);
         bonusTotal+= bonusPercVhc;
         rData.scoreVals[2] = bonusPercVhc;
         
         int vCat = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
-        int bonusPercCat = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), 1);
+        int bonusPercCat = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), (int)ePerks.ScoreBonus_1);
         bonusTotal+= bonusPercCat;
         rData.scoreVals[3] = bonusPercCat;
         
         // Example: 5440 with a 15% total bonus gives round(5440*1.15) = 6256.
-        int fH = (int)System.Math.Round((double)(rData.scoreVals[0] * (1 + (float)(bonusTotal) * 0.01f)));       
-        rData.scoreVals[4] = fH;
+        int finalScore = (int)System.Math.Round((double)(rData.scoreVals[0] * (1 + (float)(bonusTotal) * 0.01f)));       
+        rData.scoreVals[4] = finalScore;
         
         // setHiScore also writes the per-map best, HiStage and the leaderboard.
-        rData.wasHiScore = setHiScore(fH);
+        rData.wasHiScore = setHiScore(finalScore);
         
         if(debugMode)
         {
@@ -412,16 +412,16 @@ public class GMTimeChallenge : GameMode
         {
             bonusEnabled = false;
         }
-        int bonusPercCity = bonusEnabled?Road.getThemeBonusVal(mapId, 0): 0; 
+        int bonusPercCity = bonusEnabled?Road.getThemeBonusVal(mapId, (int)Road.eThemeBonus.CashBonus): 0; 
         int bonusTotal = bonusPercCity;
         
         rData.coinVals[1] = bonusPercCity;
-        int bonusPercVhc = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), 0);
+        int bonusPercVhc = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.CashBonus_1);
         bonusTotal+= bonusPercVhc;
         rData.coinVals[2] = bonusPercVhc;
 
         int vCat = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
-        int bonusPercCat = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), 0);
+        int bonusPercCat = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), (int)ePerks.CashBonus_1);
         bonusTotal+= bonusPercCat;
         rData.coinVals[3] = bonusPercCat;
 

@@ -977,11 +977,11 @@ public class GameMode {
             isCityBonusEnabled = false;
         }
 
-        int co = isCityBonusEnabled ? Road.getThemeBonusVal(map, 1) : 0;
+        int co = isCityBonusEnabled ? Road.getThemeBonusVal(map, (int)Road.eThemeBonus.ScoreBonus) : 0;
         int total = co;
         rData.scoreVals[1] = co;
 
-        co = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), 1);
+        co = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.ScoreBonus_1);
         total += co;
         rData.scoreVals[2] = co;
 
@@ -989,7 +989,7 @@ public class GameMode {
         int vClass = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
 
 
-        co = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), 1);
+        co = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.ScoreBonus_1);
         total += co;
         rData.scoreVals[3] = co;
 
@@ -1014,13 +1014,13 @@ public class GameMode {
 
 
 
-        co = isCityBonusEnabled ? Road.getThemeBonusVal(map, 0) : 0;
+        co = isCityBonusEnabled ? Road.getThemeBonusVal(map, (int)Road.eThemeBonus.CashBonus) : 0;
         total = co;
         rData.coinVals[1] = co;
-        co = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), 0);
+        co = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.CashBonus_1);
         total += co;
         rData.coinVals[2] = co;
-        co = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), 0);
+        co = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.CashBonus_1);
         total += co;
         rData.coinVals[3] = co;
 
