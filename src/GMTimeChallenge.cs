@@ -120,10 +120,10 @@ public class GMTimeChallenge : GameMode
 		// lastTimeCounter to -1 so the first tick plays.
 		if(remainingTimer<5.5f)
 		{
-			int cVal = (int)remainingTimer;			
-			if(lastTimeCounter != cVal)
+			int wholeSeconds = (int)remainingTimer;			
+			if(lastTimeCounter != wholeSeconds)
 			{				
-				lastTimeCounter =cVal;
+				lastTimeCounter =wholeSeconds;
 				GUI2D.playTapSound();
 			}
 		}
@@ -176,8 +176,8 @@ public class GMTimeChallenge : GameMode
     {        
         GUI2D.Instance.Hud().setRemainingDistance(this.remainingDistance, (remainingDistance <= eMinDist));
         // Progress fraction. Example: limit 1000 with 250 remaining gives 0.75.
-        float pVal = (actDistLimit-remainingDistance)/actDistLimit;
-        GUI2D.Instance.Hud().updateTimeTrialProgress(pVal);
+        float progress = (actDistLimit-remainingDistance)/actDistLimit;
+        GUI2D.Instance.Hud().updateTimeTrialProgress(progress);
 	}
 	
 	public override void gameOver (bool wasSuccess=  false)
@@ -272,7 +272,7 @@ public class GMTimeChallenge : GameMode
 			// A failed run pays half the previous level's reward, and a failure on level 1 pays 0.
 			// The bonuses apply only when this is positive; the collected coins are always paid.
 			int cashEarned = challengeLevel > 1 ? (int)(GameBalance.getTimeChallengeReward(challengeLevel-1) * 0.5f) : 0;
-            int cEVal = collectedCoins * GameBalance.eCoinValue;
+            int finalCash = collectedCoins * GameBalance.eCoinValue;
             if(cashEarned > 0)
 			{
 	            bool bonusEnabled = true;
@@ -293,43 +293,42 @@ public class GMTimeChallenge : GameMode
 	            bonusTotal+= bonusPercCat;
 	            rData.coinVals[3] = bonusPercCat;
 	
-	            int cE = cashEarned;
-				rData.coinVals[0] = cE;
+				rData.coinVals[0] = cashEarned;
 				
 				if(debugMode)
                 {
-                    Debug.Log("RESULTS - cashEarned: " + cE + " coins");
+                    Debug.Log("RESULTS - cashEarned: " + cashEarned + " coins");
                 }
 	
-	            // Bonus percentages apply to cE only, not to the collected coins already in cEVal.
-	            // Example: 10 coins and cE 100 with 20% gives 30 + 120 = 150, or 300 with bonus
+	            // Bonus percentages apply to cashEarned only, not to the collected coins in finalCash.
+	            // Example: 10 coins and cashEarned 100 with 20% gives 30 + 120 = 150, or 300 with bonus
 	            // item 2.
-	            cEVal+= (int)System.Math.Round((double)(cE * (1 + (float)(bonusTotal) * 0.01f)));
+	            finalCash+= (int)System.Math.Round((double)(cashEarned * (1 + (float)(bonusTotal) * 0.01f)));
 	
 	
             	if(User.Instance.hasBonusItem(2))
             	{
-                	cEVal *= 2;
+                	finalCash *= 2;
             	}
 	
-            	rData.coinVals[4] = cEVal;
+            	rData.coinVals[4] = finalCash;
 	
             	if(debugMode)
             	{
 	                Debug.Log("RESULTS - MapRewardBonus: " + rData.coinVals[1] + "%");
 	                Debug.Log("RESULTS - CarRewardBonus: " + rData.coinVals[2] + "%");
 	                Debug.Log("RESULTS - ClassRewardBonus: " + rData.coinVals[3] + "%");
-	                Debug.Log("RESULTS - finalCashEarned: " + cEVal + " coins");
+	                Debug.Log("RESULTS - finalCashEarned: " + finalCash + " coins");
             	}
 	
 	            User.Instance.DistanceToFreeVideo += distTaken;
 	            User.Instance.IngameAdSession += distTaken;
 			}
-			User.Instance.addCash(cEVal);
+			User.Instance.addCash(finalCash);
 			
 			User.Instance.saveData();
 			
-            GUI2D.Instance.TChallengeFinishGUI.initAtFailed(actDistLimit - remainingDistance, actDistLimit, cEVal,challengeLevel);
+            GUI2D.Instance.TChallengeFinishGUI.initAtFailed(actDistLimit - remainingDistance, actDistLimit, finalCash,challengeLevel);
 		}
 		else
 		{
@@ -434,28 +433,28 @@ public class GMTimeChallenge : GameMode
            Debug.Log("RESULTS - cashEarned: " + cashEarned + " coins");
         }
 		
-		int cEVal = (int)System.Math.Round((double)(cashEarned* (1 + (float)(bonusTotal) * 0.01f)));
+		int finalCash = (int)System.Math.Round((double)(cashEarned* (1 + (float)(bonusTotal) * 0.01f)));
            
         if(User.Instance.hasBonusItem(2))
         {
-            cEVal *= 2;
+            finalCash *= 2;
         }
         
-        rData.coinVals[4] = cEVal;
+        rData.coinVals[4] = finalCash;
         
         if(debugMode)
         {
             Debug.Log("RESULTS - MapRewardBonus: " + rData.coinVals[1] + "%");
             Debug.Log("RESULTS - CarRewardBonus: " + rData.coinVals[2] + "%");
             Debug.Log("RESULTS - ClassRewardBonus: " + rData.coinVals[3] + "%");
-            Debug.Log("RESULTS - finalCashEarned: " + cEVal + " coins");
+            Debug.Log("RESULTS - finalCashEarned: " + finalCash + " coins");
         }
 		
 		// Cash is credited only once per run. The results above are still recomputed on each call.
 		if(this.scoreEarnedState != 0)
 			return;
             
-		User.Instance.addCash(cEVal);
+		User.Instance.addCash(finalCash);
 		User.Instance.DistanceToFreeVideo += distTaken;
 		User.Instance.IngameAdSession += distTaken;			
 		User.Instance.saveData();
