@@ -6,13 +6,13 @@ public class GMTwoWay : GameMode
     {
         base.updateBasicGameModeParams(playerZ);
 
-        float totalPlayerZ = playerZ - lastPlayerZ;
+        float distDiff = playerZ - lastPlayerZ;
 
         // Lanes below index 3 are oncoming; leaving them zeroes the distance, so it covers one
         // unbroken stretch.
         if (TrafficGenerator.getLaneIdx(playerVehicle.transform.position.x) < 3)
         {
-            mHelper.oppositeLaneDist += totalPlayerZ;
+            mHelper.oppositeLaneDist += distDiff;
             // Sends frame time, not distance.
             MissionManager.Instance.sendEvent(eMissionParamType.OppositeLaneDistance, Time.deltaTime, true);
         }

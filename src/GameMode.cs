@@ -277,17 +277,17 @@ public class GameMode {
         officialCarStartTimer = 2.5f;
         
         //set pos
-        Vector3 s = Gamelogic.TFGen().getStartPos(TrafficGenerator.getLaneIdx(playerVehicle.transform.position.x) - 1, lastPlayerZ - 20f);
-        nextOfficialCarPos = s;
+        Vector3 lanePos = Gamelogic.TFGen().getStartPos(TrafficGenerator.getLaneIdx(playerVehicle.transform.position.x) - 1, lastPlayerZ - 20f);
+        nextOfficialCarPos = lanePos;
         // The HUD marker sits 1.35 closer to the camera than the warning object, which is placed
         // at the camera's follow distance.
-        s.z = gamelogic.mainCamera.gameObject.transform.position.z + gamelogic.cameraFollowDist - 1.35f;
-        Vector3 uiPos = new Vector3(s.x, s.y, s.z);
+        lanePos.z = gamelogic.mainCamera.gameObject.transform.position.z + gamelogic.cameraFollowDist - 1.35f;
+        Vector3 uiPos = new Vector3(lanePos.x, lanePos.y, lanePos.z);
 
         GUI2D.Instance.Hud().setOfficalCarArriving(uiPos, new Color(1f, 0f, 0f));
         officialHudTimer = 3.5f;
 
-        s.z = gamelogic.mainCamera.gameObject.transform.position.z + gamelogic.cameraFollowDist;
+        lanePos.z = gamelogic.mainCamera.gameObject.transform.position.z + gamelogic.cameraFollowDist;
         if (officialCarWarning == null)
         {
             officialCarWarning = GameObject.Instantiate(Storage.Instance.officialCarWarningPrefab);
@@ -301,7 +301,7 @@ public class GameMode {
         // unParentOfficialCarWarning moves it back under the world and hides it so it can be
         // reused.
         officialCarWarning.transform.parent = gamelogic.mainCamera.transform;
-        officialCarWarning.transform.position = s;
+        officialCarWarning.transform.position = lanePos;
         SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.fx_CB_Call_1, 1);
     }
 
@@ -900,13 +900,13 @@ public class GameMode {
     {
         GUI2D.Instance.DestroyHUD();
         GUI2D.Instance.CreateRevivePopup();
-        int tPrice = 100 * (reviveCounter + 1);
+        int ticketPrice = 100 * (reviveCounter + 1);
         // The perk makes the first revive free.
         if (playerVehicle.hasPerk(ePerks.ExtraLife_1) && reviveCounter < 1)
         {
-            tPrice = 0;
+            ticketPrice = 0;
         }
-        GUI2D.Instance.RevivePopup.Price = tPrice;
+        GUI2D.Instance.RevivePopup.Price = ticketPrice;
     }
 
     public void showResults(float wTime = 0.5f)
@@ -977,28 +977,28 @@ public class GameMode {
             isCityBonusEnabled = false;
         }
 
-        int co = isCityBonusEnabled ? Road.getThemeBonusVal(map, (int)Road.eThemeBonus.ScoreBonus) : 0;
-        int total = co;
-        rData.scoreVals[1] = co;
+        int bonus = isCityBonusEnabled ? Road.getThemeBonusVal(map, (int)Road.eThemeBonus.ScoreBonus) : 0;
+        int total = bonus;
+        rData.scoreVals[1] = bonus;
 
-        co = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.ScoreBonus_1);
-        total += co;
-        rData.scoreVals[2] = co;
+        bonus = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.ScoreBonus_1);
+        total += bonus;
+        rData.scoreVals[2] = bonus;
 
 
         int vClass = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
 
 
-        co = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.ScoreBonus_1);
-        total += co;
-        rData.scoreVals[3] = co;
+        bonus = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.ScoreBonus_1);
+        total += bonus;
+        rData.scoreVals[3] = bonus;
 
         // The final score applies the summed map, vehicle and class percents to the base. Example:
         // 5720 with a 15% total gives round(6578.0) = 6578.
-        co = (int)System.Math.Round(rData.scoreVals[0] * (1f + ((float)total * 0.01f)));
-        rData.scoreVals[4] = co;
+        int finalScore = (int)System.Math.Round(rData.scoreVals[0] * (1f + ((float)total * 0.01f)));
+        rData.scoreVals[4] = finalScore;
 
-        rData.wasHiScore = setHiScore(co);
+        rData.wasHiScore = setHiScore(finalScore);
 
         if (debugMode)
         {
@@ -1014,20 +1014,20 @@ public class GameMode {
 
 
 
-        co = isCityBonusEnabled ? Road.getThemeBonusVal(map, (int)Road.eThemeBonus.CashBonus) : 0;
-        total = co;
-        rData.coinVals[1] = co;
-        co = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.CashBonus_1);
-        total += co;
-        rData.coinVals[2] = co;
-        co = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.CashBonus_1);
-        total += co;
-        rData.coinVals[3] = co;
+        bonus = isCityBonusEnabled ? Road.getThemeBonusVal(map, (int)Road.eThemeBonus.CashBonus) : 0;
+        total = bonus;
+        rData.coinVals[1] = bonus;
+        bonus = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.CashBonus_1);
+        total += bonus;
+        rData.coinVals[2] = bonus;
+        bonus = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.CashBonus_1);
+        total += bonus;
+        rData.coinVals[3] = bonus;
 
-        int sVal = rData.scoreVals[0];
+        int baseScore = rData.scoreVals[0];
         // The base cash is 0.6% of the base score plus 3 per coin picked up on the road. Example:
         // score 5720 and 10 coins give 34 + 30 = 64.
-        int cashOnly = (int)(sVal * 0.01f * 0.6f);
+        int cashOnly = (int)(baseScore * 0.01f * 0.6f);
         cashOnly += collectedCoins * GameBalance.eCoinValue;
         rData.coinVals[0] = cashOnly;
         if (debugMode)
@@ -1156,10 +1156,10 @@ public class GameMode {
 
     protected virtual void generateParts()
     {
-        float tNextPartTime = User.Instance.getNextPartTime();
+        float nextPartTime = User.Instance.getNextPartTime();
         // ingameGlobalTimeElapsed is static and start() does not reset it, so time toward the next
         // part carries across rounds. It restarts from zero only once a part is rolled here.
-        if (tNextPartTime > ingameGlobalTimeElapsed) return;
+        if (nextPartTime > ingameGlobalTimeElapsed) return;
 
         ingameGlobalTimeElapsed = 0;
 
