@@ -260,7 +260,7 @@ public class AIVehicle : Vehicle {
         }
     
         //check change lane time
-        bool canAccelerate = false;
+        bool isBraking = false;
         if (laneIdx != targetLane) {
           // Lanes are numbered from 1, and startPosX is indexed from 0.
           var targetX = TrafficGenerator.startPosX[targetLane-1];
@@ -292,10 +292,10 @@ public class AIVehicle : Vehicle {
       } else {
          braking();
          // The flag keeps the brake lights from being switched off below while braking.
-         canAccelerate = true;
+         isBraking = true;
       } 
 	  
-	  if (!canAccelerate) setBrakeLights(false, false);
+	  if (!isBraking) setBrakeLights(false, false);
 	  
 	  lastLaneTarget = targetLane;
 	  }
@@ -431,8 +431,8 @@ public class AIVehicle : Vehicle {
     switch ((Constants.eLayers)collision.gameObject.layer) {
 	  case Constants.eLayers.TrafficVehicles: 
 	  
-		bool isSpecialBoth = false;
-		bool isSpecialSelf = false;
+		bool crashSelf = false;
+		bool crashRemote = false;
 		bool isCommonCrash = false;
 		  
 		var remoteVehicle = collision.gameObject.GetComponent<AIVehicle>();
@@ -443,24 +443,24 @@ public class AIVehicle : Vehicle {
 		    if (specialVehicle != null || (remoteVehicle != null && remoteVehicle.specialVehicle != null)) {
 				
 				if (!isOffialVehicle())
-					isSpecialBoth = true;
+					crashSelf = true;
 				else {
 					pausePhysics();
 				}
 				
 				if (remoteVehicle != null && !remoteVehicle.isOffialVehicle())
-				   isSpecialSelf = true;
+				   crashRemote = true;
 		    } else {
 				 isCommonCrash = true;
 		    }
 		    break;
 	      case Constants.eLayers.Train: 		   
-           isSpecialSelf = true;
+           crashRemote = true;
 		   pausePhysics();
            break;
         }
 		
-	     if (isSpecialSelf && remoteVehicle != null) {
+	     if (crashRemote && remoteVehicle != null) {
 		   remoteVehicle.CanMove = false;
 		   remoteVehicle.haltVehicle();
 		   
@@ -474,7 +474,7 @@ public class AIVehicle : Vehicle {
 		   }
 		 }
 		 
-		 if (isSpecialBoth) {
+		 if (crashSelf) {
 		   _canMove = false;
 		   
 		   haltVehicle();
@@ -532,8 +532,8 @@ public class AIVehicle : Vehicle {
     for (int i = 0; i < nonTrafficAreas.Count; i++) {
       var roPos = nonTrafficAreas[i].transform.position;
       var myZ = transform.position.z - vehicleParams.VehicleSize.z * 0.5f;
-      var area = nonTrafficAreas[i].size.z * 0.5f;
-      var roZ = new float[]{roPos.z - area, roPos.z + area};
+      var halfLength = nonTrafficAreas[i].size.z * 0.5f;
+      var roZ = new float[]{roPos.z - halfLength, roPos.z + halfLength};
       if (myZ >= roZ[0] && myZ <= roZ[1]) {
         var myX = Mathf.Abs(transform.position.x - roPos.x);
         var roXScale = nonTrafficAreas[i].size.x;
