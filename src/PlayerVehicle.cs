@@ -220,16 +220,16 @@ public class PlayerVehicle : Vehicle{
 		}
 
         UniqueItem itemPrefab = Storage.Instance.getCustomItem(slot, item);
-		UniqueItem traceItem = (UniqueItem) GameObject.Instantiate(itemPrefab);
+		UniqueItem newItem = (UniqueItem) GameObject.Instantiate(itemPrefab);
 
 		if (icData != null)
 		{
-            traceItem.transform.parent = this.bodyParent;
-            traceItem.transform.localPosition = icData.pos;
-            traceItem.transform.localRotation = icData.rot;
-            traceItem.transform.localScale = icData.scale;
+            newItem.transform.parent = this.bodyParent;
+            newItem.transform.localPosition = icData.pos;
+            newItem.transform.localRotation = icData.rot;
+            newItem.transform.localScale = icData.scale;
 
-            customItems[slot - 1] = traceItem;
+            customItems[slot - 1] = newItem;
 		}
 	}
 

@@ -374,10 +374,10 @@ public class VehicleParams
 			}
 			for(int i=0;i<GameBalance.vehiclePerks.Length;i++)
 			{
-				int [] tP = GameBalance.vehiclePerks[i];
-				if(tP[0] == perk)
+				int [] perkRow = GameBalance.vehiclePerks[i];
+				if(perkRow[0] == perk)
 				{
-					return tP[1];
+					return perkRow[1];
 				}
 			}
 		}
