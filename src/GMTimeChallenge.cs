@@ -65,7 +65,7 @@ public class GMTimeChallenge : GameMode
         remainingDistance = GameBalance.getTimeChallengeDistLimit(challengeLevel);
         actDistLimit = GameBalance.getTimeChallengeDistLimit(challengeLevel);
         
-		GameObject flObj = (GameObject)GameObject.Instantiate(Storage.Instance.finishLinePrefab);
+		GameObject flObj = GameObject.Instantiate(Storage.Instance.finishLinePrefab);
 		flObj.transform.parent = Gamelogic.Instance.getWorldTransform();
 		flObj.transform.position = new Vector3(0, 0, lastPlayerZ + remainingDistance);
     }

@@ -143,7 +143,7 @@ public class GameMode {
     }
     public void createPlayerVehicle(Vector3 startPos)
     {
-        playerVehicle = GameObject.Instantiate(Storage.Instance.getVehiclePrefab(User.Instance.getVehicle())) as PlayerVehicle;
+        playerVehicle = GameObject.Instantiate(Storage.Instance.getVehiclePrefab(User.Instance.getVehicle()));
         playerVehicle.transform.parent = gamelogic.getWorldTransform();
         playerVehicle.transform.position = startPos;
     }
@@ -316,7 +316,7 @@ public class GameMode {
     }
     protected void spawnOfficialCar()
     {
-        officialCar = GameObject.Instantiate(Storage.Instance.getOfficialCar()) as AIVehicle;
+        officialCar = GameObject.Instantiate(Storage.Instance.getOfficialCar());
         officialCar.speedType = AIVehicle.eAIVehicleType.OfficialCar;
         officialCar.transform.parent = Gamelogic.Instance.getWorldTransform();
 
@@ -1213,7 +1213,7 @@ public class GameMode {
 
     public void generateNextVehicleParts(Vector3 pos)
     {
-        GameObject pGo = GameObject.Instantiate(Storage.Instance.getPickableObject(Constants.ePickableObjects.VehiclePart)) as GameObject;
+        GameObject pGo = GameObject.Instantiate(Storage.Instance.getPickableObject(Constants.ePickableObjects.VehiclePart));
         pGo.transform.parent = Gamelogic.Instance.getWorldTransform();
         pGo.transform.position = pos + new Vector3(0f, 0f, 0f);
         Part part = pGo.GetComponent<Part>();
@@ -1229,7 +1229,7 @@ public class GameMode {
     }
     public void generateNextMapParts(Vector3 pos)
     {
-        GameObject pGo = GameObject.Instantiate(Storage.Instance.getPickableObject(Constants.ePickableObjects.MapPart)) as GameObject;
+        GameObject pGo = GameObject.Instantiate(Storage.Instance.getPickableObject(Constants.ePickableObjects.MapPart));
         pGo.transform.parent = Gamelogic.Instance.getWorldTransform();
         pGo.transform.position = pos + new Vector3(0f, 0f, 0f);
         Part part = pGo.GetComponent<Part>();

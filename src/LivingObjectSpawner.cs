@@ -62,13 +62,13 @@ public class LivingObjectSpawner : MonoBehaviour
 		
 		if(spawnFixObject)
 		{
-			spawnedObject = (LivingObjects)Instantiate(
+			spawnedObject = Instantiate(
 			Storage.Instance.getFixRoadObject(-1));
 			objectRot = Vector3.zero;
 		}
 		else
 		{
-			spawnedObject = (LivingObjects)Instantiate(
+			spawnedObject = Instantiate(
 			Storage.Instance.getLivingObject(-1));
 		}
 		

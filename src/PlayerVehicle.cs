@@ -183,7 +183,7 @@ public class PlayerVehicle : Vehicle{
             // isAttached is the 1-based slot number.
             int slot = itemList[i].isAttached;
 			UniqueItem itemPrefab = Storage.Instance.getCustomItem(slot, itemList[i].item);
-			UniqueItem item = (UniqueItem) GameObject.Instantiate(itemPrefab);
+			UniqueItem item = GameObject.Instantiate(itemPrefab);
 			ItemCarData icData = CustomizationManager.CUMManager.getItemData(slot, itemList[i].item, (int)ID);
 			if (icData != null)
 			{
@@ -220,7 +220,7 @@ public class PlayerVehicle : Vehicle{
 		}
 
         UniqueItem itemPrefab = Storage.Instance.getCustomItem(slot, item);
-		UniqueItem newItem = (UniqueItem) GameObject.Instantiate(itemPrefab);
+		UniqueItem newItem = GameObject.Instantiate(itemPrefab);
 
 		if (icData != null)
 		{

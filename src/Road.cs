@@ -128,7 +128,7 @@ public class Road : MonoBehaviour
 		if (GameMode.DEBUG_CLEAN_ROADS) return;
 
 		List<RoadPattern> patterns = Storage.Instance.getROPatternPrefabs(getRoadDifficulty(actZ));
-		RoadPattern pattern = Instantiate(patterns[Random.Range(0, patterns.Count)]) as RoadPattern;
+		RoadPattern pattern = Instantiate(patterns[Random.Range(0, patterns.Count)]);
 		pattern.transform.parent = transform;
 		pattern.transform.localPosition = Vector3.zero;
 		pattern.roadObjects = pattern.GetComponentsInChildren<RoadObjectElement>();
@@ -136,7 +136,7 @@ public class Road : MonoBehaviour
 		{
 			if (Random.Range(0, 100) < pattern.roadObjects[i].SpawnChance)
 			{
-				RoadObject ro = Instantiate(Storage.Instance.getRoadObject((int)pattern.roadObjects[i].objectType)) as RoadObject;
+				RoadObject ro = Instantiate(Storage.Instance.getRoadObject((int)pattern.roadObjects[i].objectType));
 				ro.transform.parent = transform;
 				ro.transform.position = pattern.roadObjects[i].transform.position;
 				roadObjects.Add(ro);

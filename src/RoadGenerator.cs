@@ -108,7 +108,7 @@ public class RoadGenerator : MonoBehaviour
             roadPool.Add(type, new List<Road>());
             for (int u = 0; u < eStartPoolSize; u++)
             {
-                Road rp = Instantiate(rPrefabs[r]) as Road;
+                Road rp = Instantiate(rPrefabs[r]);
                 rp.transform.parent = poolGO.transform;
                 rp.transform.localPosition = Vector3.zero;
                 rp.deactivate(true);//  to have a normal start
@@ -222,7 +222,7 @@ public class RoadGenerator : MonoBehaviour
         if (road == null)
         {
             Road rPref = Storage.Instance.getRoadPrefab(User.Instance.getMap(), k);
-            road = Instantiate(rPref) as Road;
+            road = Instantiate(rPref);
             road.transform.parent = poolGO.transform;
             road.deactivate(true); //  i know very special, but a must have for pool
         }
@@ -356,7 +356,7 @@ public class RoadGenerator : MonoBehaviour
 
 
         GameObject pref = Storage.Instance.getClouds(0);
-        clouds = GameObject.Instantiate(pref) as GameObject;
+        clouds = GameObject.Instantiate(pref);
         clouds.transform.parent = mainCamera.gameObject.transform;
         // The integer Random.Range excludes its upper bound, so the offset is 10 to 299.
         clouds.transform.position += new Vector3(0, 0, Random.Range(10,300));

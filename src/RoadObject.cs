@@ -47,7 +47,7 @@ public class RoadObject : MonoBehaviour
             int childCount = transform.childCount;
             for (int i = 0; i < childCount; i++)
             {
-                GameObject pickableObject = GameObject.Instantiate(Storage.Instance.getPickableObject(Constants.ePickableObjects.Coin)) as GameObject;
+                GameObject pickableObject = GameObject.Instantiate(Storage.Instance.getPickableObject(Constants.ePickableObjects.Coin));
                 pickableObject.transform.parent = this.transform;
                 pickableObject.transform.localPosition = this.transform.GetChild(i).localPosition;
             }

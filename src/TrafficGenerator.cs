@@ -95,7 +95,7 @@ public class TrafficGenerator
 
 	private AIVehicle spawn(AIVehicle pref, Vector3 pos, float dir, float rotY)
 	{
-		AIVehicle v = GameObject.Instantiate(pref) as AIVehicle;
+		AIVehicle v = GameObject.Instantiate(pref);
 		v.transform.parent = Gamelogic.Instance.getWorldTransform();
 		v.transform.position = pos;
 		v.transform.rotation = Quaternion.Euler(0, rotY, 0);
