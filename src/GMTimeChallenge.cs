@@ -303,7 +303,7 @@ public class GMTimeChallenge : GameMode
 	            // Bonus percentages apply to cashEarned only, not to the collected coins in finalCash.
 	            // Example: 10 coins and cashEarned 100 with 20% gives 30 + 120 = 150, or 300 with bonus
 	            // item 2.
-	            finalCash+= (int)System.Math.Round((double)(cashEarned * (1 + (float)(bonusTotal) * 0.01f)));
+	            finalCash+= (int)System.Math.Round(cashEarned * (1 + bonusTotal * 0.01f));
 	
 	
             	if(User.Instance.hasBonusItem(2))
@@ -348,13 +348,13 @@ public class GMTimeChallenge : GameMode
     {
         // Adds the time-left bonus to the score, leaving scoreTaken as it is, so a second call
         // gives the same result. Example: 12.4 s on level 2 gives round(12.4*2*250) = 6200.
-        float scoreWithTime = scoreTaken + (int)System.Math.Round((double)(remainingTimer * challengeLevel * GameBalance.ScoreTimeRemainedPerSec));
+        float scoreWithTime = scoreTaken + (int)System.Math.Round(remainingTimer * challengeLevel * GameBalance.ScoreTimeRemainedPerSec);
 
 
 
         // The game-mode bonus multiplies only the time part. Example: 5000 + (40 s*10)*1.10 =
         // 5440.
-        float highScore = scoreWithTime + (ingameTimeElapsed * GameBalance.ScoreIngameTimeMultiplier)*(1 + (float)GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()]*0.01f);
+        float highScore = scoreWithTime + (ingameTimeElapsed * GameBalance.ScoreIngameTimeMultiplier)*(1 + GameBalance.GameModeScoreBonuses[User.Instance.getGameMode()]*0.01f);
 
         
         rData.scoreVals[0] = (int)highScore;
@@ -379,7 +379,7 @@ public class GMTimeChallenge : GameMode
         rData.scoreVals[3] = bonusPercCat;
         
         // Example: 5440 with a 15% total bonus gives round(5440*1.15) = 6256.
-        int finalScore = (int)System.Math.Round((double)(rData.scoreVals[0] * (1 + (float)(bonusTotal) * 0.01f)));       
+        int finalScore = (int)System.Math.Round(rData.scoreVals[0] * (1 + bonusTotal * 0.01f));       
         rData.scoreVals[4] = finalScore;
         
         // setHiScore also writes the per-map best, HiStage and the leaderboard.
@@ -433,7 +433,7 @@ public class GMTimeChallenge : GameMode
            Debug.Log("RESULTS - cashEarned: " + cashEarned + " coins");
         }
 		
-		int finalCash = (int)System.Math.Round((double)(cashEarned* (1 + (float)(bonusTotal) * 0.01f)));
+		int finalCash = (int)System.Math.Round(cashEarned* (1 + bonusTotal * 0.01f));
            
         if(User.Instance.hasBonusItem(2))
         {

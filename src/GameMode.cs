@@ -995,7 +995,7 @@ public class GameMode {
 
         // The final score applies the summed map, vehicle and class percents to the base. Example:
         // 5720 with a 15% total gives round(6578.0) = 6578.
-        int finalScore = (int)System.Math.Round(rData.scoreVals[0] * (1f + ((float)total * 0.01f)));
+        int finalScore = (int)System.Math.Round(rData.scoreVals[0] * (1f + (total * 0.01f)));
         rData.scoreVals[4] = finalScore;
 
         rData.wasHiScore = setHiScore(finalScore);
@@ -1038,7 +1038,7 @@ public class GameMode {
 
         // Applies the summed reward percents, then doubles if the bonus item is owned. Example: 64
         // with 10% gives 70, and 140 with the item.
-        int newCash = (int)System.Math.Round(cashOnly * (1f + ((float)total * 0.01f)));
+        int newCash = (int)System.Math.Round(cashOnly * (1f + (total * 0.01f)));
         if (User.Instance.hasBonusItem((int)StoreManager.eBonusItem.x2_Coins_AfterRound))
             newCash *= 2;
         rData.coinVals[4] = newCash;
