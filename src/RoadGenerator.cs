@@ -217,18 +217,17 @@ public class RoadGenerator : MonoBehaviour
     /// </summary>
     public Road getRoadFromPool(int type)
     {
-        int k = type;
-        Road road = roadPool[k].Count > 0 ? roadPool[k][0] : null;
+        Road road = roadPool[type].Count > 0 ? roadPool[type][0] : null;
         if (road == null)
         {
-            Road rPref = Storage.Instance.getRoadPrefab(User.Instance.getMap(), k);
+            Road rPref = Storage.Instance.getRoadPrefab(User.Instance.getMap(), type);
             road = Instantiate(rPref);
             road.transform.parent = poolGO.transform;
             road.deactivate(true); //  i know very special, but a must have for pool
         }
         else
         {
-            roadPool[k].RemoveAt(0);
+            roadPool[type].RemoveAt(0);
         }
         return road;
     }
@@ -282,8 +281,8 @@ public class RoadGenerator : MonoBehaviour
             generateRoadTypes();
         }
 
-        int k = roadTypes[0];
-        Road road = getRoadFromPool(k);
+        int type = roadTypes[0];
+        Road road = getRoadFromPool(type);
         roadTypes.RemoveAt(0);
         return road;
     }
