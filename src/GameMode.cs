@@ -403,7 +403,7 @@ public class GameMode {
                 if (thisRoundEvaded > 0)
                 {
                     mHelper.evadedRoadObj += thisRoundEvaded;
-                    MissionManager.Instance.sendEvent(eMissionParamType.RoadBlocksEvaded, (float)thisRoundEvaded);
+                    MissionManager.Instance.sendEvent(eMissionParamType.RoadBlocksEvaded, thisRoundEvaded);
                 }
             }
         }
