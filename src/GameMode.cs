@@ -986,10 +986,10 @@ public class GameMode {
         rData.scoreVals[2] = bonus;
 
 
-        int vClass = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
+        int vCat = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)User.Instance.getVehicle());
 
 
-        bonus = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.ScoreBonus_1);
+        bonus = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), (int)ePerks.ScoreBonus_1);
         total += bonus;
         rData.scoreVals[3] = bonus;
 
@@ -1020,7 +1020,7 @@ public class GameMode {
         bonus = VehicleParams.getVehilceBonusVal(User.Instance.getVehicle(), (int)ePerks.CashBonus_1);
         total += bonus;
         rData.coinVals[2] = bonus;
-        bonus = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass), (int)ePerks.CashBonus_1);
+        bonus = VehicleParams.getVehilceClassBonusVal(User.Instance.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vCat), (int)ePerks.CashBonus_1);
         total += bonus;
         rData.coinVals[3] = bonus;
 
