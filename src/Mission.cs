@@ -113,9 +113,9 @@ public class Mission
 	{
 		// Remaining is target minus current, floored at 0 and truncated: target 1000 and current
 		// 400.7 give "(599 TO GO)", and current 1250 gives "(0 TO GO)".
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 
 	
@@ -222,8 +222,8 @@ public class FinishSession : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[1] - missionParams[1];
-		if(pogress < 0)	pogress = 0;
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[1] - missionParams[1];
+		if(remaining < 0)	remaining = 0;
 		// Shows only the reward, with no remaining count.
 		return string.Empty + getRewardStr();
 	}
@@ -386,9 +386,9 @@ public class TravelXMInTheSameLane : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -410,9 +410,9 @@ public class NearMissXCars : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -434,9 +434,9 @@ public class TravelXMOnHighSpeed  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -457,9 +457,9 @@ public class EvadeTheTrainsXTimes  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -480,9 +480,9 @@ public class EvadeTheCrossTrafficXTimes  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -503,9 +503,9 @@ public class DontCrash : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -526,9 +526,9 @@ public class CollectXCarPart  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -549,9 +549,9 @@ public class EvadeXRoadBlocks  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -572,9 +572,9 @@ public class CrashTrainsXTimes  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
@@ -599,9 +599,9 @@ public class CrashYCarXTimes  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[1] - missionParams[1];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[1] - missionParams[1];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	//is mission completed
@@ -678,9 +678,9 @@ public class TravelOppositeLaneXSec  : Mission
 	//get progress string
 	public override string getProgressStr()
 	{
-		float pogress = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
-		if(pogress < 0)	pogress = 0;
-		return "(" + (int)pogress + " TO GO) " + getRewardStr();
+		float remaining = MissionDatas.missionDatas[ID - 1].missionParams[0] - missionParams[0];
+		if(remaining < 0)	remaining = 0;
+		return "(" + (int)remaining + " TO GO) " + getRewardStr();
 	}
 	
 	protected override void setMissionParamsType()
