@@ -53,27 +53,27 @@ public class Rim : MonoBehaviour
 	/// </summary>
 	public bool isVehicleSupported(int vehID)
 	{		
-		int e = vehicleExcludes.Count;
-		int i = vehicleIncludes.Count;
+		int excludeCount = vehicleExcludes.Count;
+		int includeCount = vehicleIncludes.Count;
 		
-		if(e == 0 && i == 0)
+		if(excludeCount == 0 && includeCount == 0)
 			return true;
 		
-		for(int j = 0; j < e; ++j)
+		for(int j = 0; j < excludeCount; ++j)
 		{
 			if(vehicleExcludes[j] == (PlayerVehicle.eVehicle)vehID)
 				return false;
 		}
 		
-		if(e == 0)
+		if(excludeCount == 0)
 		{
-			for(int j = 0; j < i; ++j)
+			for(int j = 0; j < includeCount; ++j)
 			{
 				if(vehicleIncludes[j] == (PlayerVehicle.eVehicle)vehID)
 					return true;
 			}
 			
-			if(i != 0)
+			if(includeCount != 0)
 				return false;
 		}
 				

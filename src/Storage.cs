@@ -249,7 +249,7 @@ public class Storage : MonoBehaviour
 	/// </summary>
 	public PaintJob getPaintJob(int ptJob, int vID)
 	{
-		for (int i = paintJobs.Count, k = 0; k < i; k++)
+		for (int count = paintJobs.Count, k = 0; k < count; k++)
 		{
 			if ((int)paintJobs[k].pJob == ptJob && (int)paintJobs[k].vehicleID == vID)
 			{
@@ -295,7 +295,7 @@ public class Storage : MonoBehaviour
 	public Rim getRim(int rimID, bool fromMenu = true)
 	{
 		List <Rim> list = fromMenu ? menuRims : ingameRims;
-		for (int i = list.Count, k = 0; k < i; k++)
+		for (int count = list.Count, k = 0; k < count; k++)
 		{
 			if ((int)list[k].rim == rimID)
 			{
