@@ -322,8 +322,8 @@ public class User {
     public List<VehicleItemData> getVehiclePaintJobs(int vID) {
         List<VehicleItemData> itemsArr = getVehicleItems(vID, -1);
         List<VehicleItemData> pjs = new List<VehicleItemData>();
-        var l = itemsArr.Count;
-        for (int i = 0; i < l; i++) {
+        var count = itemsArr.Count;
+        for (int i = 0; i < count; i++) {
             if (itemsArr[i].type == (int)eVehicleItemType.PaintJobs) {
                 pjs.Add(itemsArr[i]);
             }
@@ -336,34 +336,34 @@ public class User {
     /// </summary>
     public int getVehicleActPaintJob(int vID) {
         List<VehicleItemData> itemsArr = getVehicleItems(vID, (int)Constants.eVehicleItemAttach.ATTACH);
-        int l = itemsArr.Count;
-        int att = (int)Constants.eVehicleAttachItems.REGULAR_PJ;
-        for (int i = 0; i < l; i++) {
+        int count = itemsArr.Count;
+        int paintJob = (int)Constants.eVehicleAttachItems.REGULAR_PJ;
+        for (int i = 0; i < count; i++) {
             if (itemsArr[i].type == (int)eVehicleItemType.PaintJobs) {
-                att = itemsArr[i].item;
+                paintJob = itemsArr[i].item;
                 break;
             }
         }
-        return att;
+        return paintJob;
     }
     public int getVehicleActRim(int vID) {
         List<VehicleItemData> itemsArr = getVehicleItems(vID, (int)Constants.eVehicleItemAttach.ATTACH);
-        int l = itemsArr.Count;
-        int att = -1;
-        for (int i = 0; i < l; i++) {
+        int count = itemsArr.Count;
+        int rim = -1;
+        for (int i = 0; i < count; i++) {
             if (itemsArr[i].type == (int)eVehicleItemType.Rims) {
-                att = itemsArr[i].item;
+                rim = itemsArr[i].item;
                 break;
             }
         }
-        return att;
+        return rim;
     }
 
     public List<VehicleItemData> getVehicleRims(int vID) {
         List<VehicleItemData> itemsArr = getVehicleItems(vID, -1);
         List<VehicleItemData> rims = new List<VehicleItemData>();
-        var l = itemsArr.Count;
-        for (int i = 0; i < l; i++) {
+        var count = itemsArr.Count;
+        for (int i = 0; i < count; i++) {
             if (itemsArr[i].type == (int)eVehicleItemType.Rims) {
                 rims.Add(itemsArr[i]);
             }
@@ -398,13 +398,13 @@ public class User {
     }
 
     public int getUnlockedVehiclesInCategory(int category) {
-        int c = 0;
+        int count = 0;
         for (int i = 0; i < this.data.vehicles.Count; i++) {
             if (VehicleParams.isVehicleInCategory(category, (PlayerVehicle.eVehicle)this.data.vehicles[i])) {
-                c++;
+                count++;
             }
         }
-        return c;
+        return count;
     }
 
     public void addVehicleItem(int vID, int iType, int item, int slot = -1) {
@@ -443,7 +443,7 @@ public class User {
     /// </summary>
     public bool isAllEasterItemCollected(int vID) {
         int itemsArrLenght = this.data.vItemDatas.Count;
-        int ic = 0;
+        int collected = 0;
         int[] allEI = { (int)Constants.eVehicleAttachItems.EASTER_BUNNY_HAT, 
                         (int)Constants.eVehicleAttachItems.EASTER_EGG_RIM, 
                         (int)Constants.eVehicleAttachItems.EASTER_PJ 
@@ -454,13 +454,13 @@ public class User {
             {
                 for (int a = 0; a < allEI.Length; a++ ) {
                     if (allEI[a] == this.data.vItemDatas[i].item) {
-                        ic++;
+                        collected++;
                         break;
                     }
                 }
             }
         }
-        if (allEI.Length == ic)
+        if (allEI.Length == collected)
             return true;
         return false;
     }
@@ -581,8 +581,8 @@ public class User {
 
     public List<VehicleItemData> getVehicleItems(int vID, int isAttached) {
         List<VehicleItemData> vIDArr = new List<VehicleItemData>();
-        var l = this.data.vItemDatas.Count;
-        for (int i = 0; i < l; i++) {
+        var count = this.data.vItemDatas.Count;
+        for (int i = 0; i < count; i++) {
             if (this.data.vItemDatas[i].vehicleID == vID) {
                 // Asking for ATTACH also matches any positive status, because custom items store
                 // their slot number there rather than the ATTACH value. Passing -1 returns every
@@ -599,8 +599,8 @@ public class User {
 
     public List<VehicleItemData> getVehicleCustomItems(int vID, bool needAttached = false) {
         List<VehicleItemData> vIDArr = new List<VehicleItemData>();
-        var l = this.data.vItemDatas.Count;
-        for (int i = 0; i < l; i++) {
+        var count = this.data.vItemDatas.Count;
+        for (int i = 0; i < count; i++) {
             if (this.data.vItemDatas[i].vehicleID == vID && this.data.vItemDatas[i].type == (int)eVehicleItemType.Custom)
             {
                 if (needAttached) {
@@ -700,11 +700,11 @@ public class User {
             //cas na ziskanie dalsej casti je 40s, ak hrac hra auto so safe-strategiou vie ziskat part trebars 30s
             int vehBonus = VehicleParams.getVehilceBonusVal(this.getVehicle(), (int)VehicleParams.eVehBonusType.NextPartTime);
             vehBonus += Road.getThemeBonusVal(this.getMap(), (int)Road.eThemeBonus.NextPartTime);
-            int vClass = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
-            vehBonus += VehicleParams.getVehilceClassBonusVal(this.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vClass),
+            int vehCategory = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle)this.getVehicle());
+            vehBonus += VehicleParams.getVehilceClassBonusVal(this.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vehCategory),
                                                                           (int)VehicleParams.eVehBonusType.NextPartTime);
             this.data.nextPartTime = GameBalance.DefaultNextPartTime + UnityEngine.Random.Range(-GameBalance.NextPartTimeRandom, GameBalance.NextPartTimeRandom);
-            float minConst = Mathf.Max(0.4f, 1f - ((float)vehBonus * 0.01f));
+            float minConst = Mathf.Max(0.4f, 1f - (vehBonus * 0.01f));
             this.data.nextPartTime = this.data.nextPartTime * minConst;
         } else {
             this.data.nextPartTime = time;
