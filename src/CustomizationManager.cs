@@ -92,9 +92,9 @@ public class CustomizationManager
     public ItemCarData getItemData(int slot, int item, int vID)
     {
         List<ItemCarData> itemList = getItemList(slot);
-        int l = itemList != null ? itemList.Count : 0;
+        int count = itemList != null ? itemList.Count : 0;
 
-        for (int i = 0; i < l; ++i)
+        for (int i = 0; i < count; ++i)
         {
             if (itemList[i].vehicleID == vID && itemList[i].item == item)
             {

@@ -122,11 +122,11 @@ public static class Util
 			before = before.AddMinutes(offset);
 		
 		// Drops the sub-second part so the countdown moves in whole seconds.
-		DateTime today = new DateTime(before.Year, before.Month, before.Day, before.Hour, before.Minute, before.Second);
+		DateTime deadline = new DateTime(before.Year, before.Month, before.Day, before.Hour, before.Minute, before.Second);
 		
 		DateTime now = GetNow();
 		
-		TimeSpan span = today - now;
+		TimeSpan span = deadline - now;
 
 		string str = string.Empty;
 
