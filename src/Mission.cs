@@ -23,7 +23,7 @@ public class Mission
 	public int reward = 0;
 	
 	//mission params
-	public float[] missionParams = new float[3]{0,0,0};
+	public float[] missionParams = new float[eMaxMissionParams]{0,0,0};
 	
 	//param types
 	protected eMissionParamType[] paramTypes = new eMissionParamType[eMaxMissionParams]{eMissionParamType.Invalid,eMissionParamType.Invalid,eMissionParamType.Invalid};

@@ -86,7 +86,7 @@ public class User {
             // The mission must be generated before its ID is read from
             // MissionManager.Instance.missions[i].
             MissionManager.Instance.generateMission(i, true);
-            this.data.missions[i].mParams = new float[3];
+            this.data.missions[i].mParams = new float[Mission.eMaxMissionParams];
             this.data.missions[i].mID = MissionManager.Instance.missions[i].ID;
             this.data.missions[i].reset();
         }
