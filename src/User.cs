@@ -704,8 +704,8 @@ public class User {
             vehBonus += VehicleParams.getVehilceClassBonusVal(this.getVehicle(), User.Instance.getUnlockedVehiclesInCategory(vehCategory),
                                                                           (int)VehicleParams.eVehBonusType.NextPartTime);
             this.data.nextPartTime = GameBalance.DefaultNextPartTime + UnityEngine.Random.Range(-GameBalance.NextPartTimeRandom, GameBalance.NextPartTimeRandom);
-            float minConst = Mathf.Max(0.4f, 1f - (vehBonus * 0.01f));
-            this.data.nextPartTime = this.data.nextPartTime * minConst;
+            float factor = Mathf.Max(0.4f, 1f - (vehBonus * 0.01f));
+            this.data.nextPartTime = this.data.nextPartTime * factor;
         } else {
             this.data.nextPartTime = time;
         }
