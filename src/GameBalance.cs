@@ -154,11 +154,11 @@ public static class GameBalance
         switch ((eItemSlot)(slot+1))
         {
             case eItemSlot.Hood:
-                return item - 200;
+                return item - (int)eUniqueItem.AirIntake_1_Hood;
             case eItemSlot.Top:
-                return item - 400;
+                return item - (int)eUniqueItem.Antenna_Top;
             case eItemSlot.Back:
-                return item - 1;
+                return item - (int)eUniqueItem.ExtraWheel_1_Back;
             default:
                 break;
         }
