@@ -146,9 +146,9 @@ public class SpecialOfferManager
 	public static string getSpecialOfferBonusStr(SpecialOffer offer)
 	{
 		string bonusStr = string.Empty;
-		string[] type = {"CAR", "MAP", "PAINTJOB", "RIM", "CUSTOM ITEM"};
+		string[] typeNames = {"CAR", "MAP", "PAINTJOB", "RIM", "CUSTOM ITEM"};
 		// offer.type indexes the five names, so it must be 0..4.
-		bonusStr = Constants.COLORCODES[1] + offer.bonus + "% OFF" + "</color>" + " ALL " + type[offer.type] + " PRICES";
+		bonusStr = Constants.COLORCODES[1] + offer.bonus + "% OFF" + "</color>" + " ALL " + typeNames[offer.type] + " PRICES";
 		return bonusStr;
 	}
 	

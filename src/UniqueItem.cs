@@ -58,14 +58,14 @@ public class UniqueItem : MonoBehaviour
     {
         // slot is 1-based (1..3) and any other value throws IndexOutOfRangeException. Each entry
         // is the end marker paired with the start getStart returns at the same index.
-        eUniqueItem[] r     = { eUniqueItem.Hood_COUNT_DONT_USE_THIS,   eUniqueItem.Max,  eUniqueItem.Back_Count_DONT_USE_THIS };
-        return r[slot - 1];
+        eUniqueItem[] ends  = { eUniqueItem.Hood_COUNT_DONT_USE_THIS,   eUniqueItem.Max,  eUniqueItem.Back_Count_DONT_USE_THIS };
+        return ends[slot - 1];
     }
     /************************************************************************/
     public static eUniqueItem getStart(int slot)
     {
-        eUniqueItem[] r = { eUniqueItem.AirIntake_1_Hood, eUniqueItem.Antenna_Top, eUniqueItem.ExtraWheel_1_Back };
-        return r[slot - 1];
+        eUniqueItem[] starts = { eUniqueItem.AirIntake_1_Hood, eUniqueItem.Antenna_Top, eUniqueItem.ExtraWheel_1_Back };
+        return starts[slot - 1];
     }
     /************************************************************************/
     public void specialEffectOn()
