@@ -150,7 +150,7 @@ public class CustomizationGUI : WindowGUI
             
         }
 
-        List<VehicleItemData> attachedItems = User.Instance.getVehicleItems(this.vehID, 1);
+        List<VehicleItemData> attachedItems = User.Instance.getVehicleItems(this.vehID, (int)Constants.eVehicleItemAttach.ATTACH);
         for (int i = 0, l = attachedItems.Count; i < l; ++i)
         {
             this.lastAttachedItems.Add(new ShopItemInfo(attachedItems[i].type,
@@ -437,7 +437,7 @@ public class CustomizationGUI : WindowGUI
                 {
                     if (actSelectedItem == -1)
                     {
-                        actPJIsSelected = (unlockedPaints[i].isAttached == 1);
+                        actPJIsSelected = (unlockedPaints[i].isAttached == (int)Constants.eVehicleItemAttach.ATTACH);
                     }
                     isUnlocked = true;
                     break;
@@ -552,7 +552,7 @@ public class CustomizationGUI : WindowGUI
                 {
                     if (actSelectedItem == -1)
                     {
-                        actRimIsSelected = (unlockedRims[j].isAttached == 1);
+                        actRimIsSelected = (unlockedRims[j].isAttached == (int)Constants.eVehicleItemAttach.ATTACH);
                     }
                     isUnlocked = true;
                     break;
@@ -1044,7 +1044,7 @@ public class CustomizationGUI : WindowGUI
                     {
                         CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, 0);
                         Game.Instance.changeMenuCarColor(card.ItemID, this.vehID);
-                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, 1);
+                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
                         // Records the fallback so the second pass does not overwrite its status
                         // with the entry's own on or off value.
                         secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
@@ -1054,7 +1054,7 @@ public class CustomizationGUI : WindowGUI
                     {
                         CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.Rims, VehicleParams.getVehicleDefaultRims(this.vehID));
                         Game.Instance.changeMenuCarRim(card.ItemID, this.vehID);
-                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, 1);
+                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
                         secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
                         break;
                     }
@@ -1079,7 +1079,7 @@ public class CustomizationGUI : WindowGUI
                         {
                             ItemCarData iData = CustomizationManager.CUMManager.getItemData(this.selectedItems[i].slot, this.selectedItems[i].itemID, this.vehID);
                             Game.Instance.changeMenuCarCustomItem(this.vehID, this.selectedItems[i].slot, iData, false);
-                            User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 0);
+                            User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, (int)Constants.eVehicleItemAttach.DETACH);
                         }
 
                         break;
@@ -1117,12 +1117,12 @@ public class CustomizationGUI : WindowGUI
                 }
                 else
                 {
-                    User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 1);
+                    User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, (int)Constants.eVehicleItemAttach.ATTACH);
                 }
             }
             else
             {
-                User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 0);
+                User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, (int)Constants.eVehicleItemAttach.DETACH);
             }
 
             // Once a change is found, only the comparison is skipped; the status writes above
