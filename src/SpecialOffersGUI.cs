@@ -222,7 +222,7 @@ public class SpecialOffersGUI : WindowGUI
 	{
 		GUI2D.playTapSound();
 		
-		int rerollPrice = 100;
+		int rerollPrice = GameBalance.eSpecialOfferReRollPrice;
 		if(User.Instance.Cash < rerollPrice)
 		{
 			GUI2D.Instance.CreateInfoPopup("REROLL", "UNFORTUNATELY YOU HAVE NOT ENOUGH MONEY TO REROLL YOUR SPECIAL OFFERS!");
