@@ -76,11 +76,11 @@ public class SpecialOffersGUI : WindowGUI
 		offerEnabled[0] = SpecialOfferManager.isOfferEnabled(sOffer);
 		
 		// Without network the slot shows NoWIFI, whatever its enabled state.
-		eOfferState eS = netActivated ? (offerEnabled[0] ? eOfferState.Active : eOfferState.NoActivatedYet) : eOfferState.NoWIFI;
+		eOfferState offerState = netActivated ? (offerEnabled[0] ? eOfferState.Active : eOfferState.NoActivatedYet) : eOfferState.NoWIFI;
 		
-		if(eS != eOfferState.Active)
+		if(offerState != eOfferState.Active)
 		{
-			setDealBtns(sOffer, eS);
+			setDealBtns(sOffer, offerState);
 			
 			SpecialOffer userOffer = User.Instance.getSpecialOffer(sOffer.id);
 		
@@ -96,7 +96,7 @@ public class SpecialOffersGUI : WindowGUI
 			}
 		}
 		else
-			setDealBtns(sOffer, eS);
+			setDealBtns(sOffer, offerState);
 		
 		offerImgs[0].sprite = offerSprites[sOffer.type];
 		offerInfosLbls[0].text = SpecialOfferManager.getSpecialOfferBonusStr(sOffer) + "\n" + SpecialOfferManager.getSpecialOfferDurationStr(sOffer);
@@ -110,12 +110,12 @@ public class SpecialOffersGUI : WindowGUI
 		{
 			// Large offer progress -1 means its video has not been watched. Any other value means
 			// missions are being counted.
-			if(offerEnabled[1]) eS = eOfferState.Active;
-			else if(largeOffer.progress == -1)	eS = eOfferState.NoActivatedYet;
-			else eS = eOfferState.InProgress;
+			if(offerEnabled[1]) offerState = eOfferState.Active;
+			else if(largeOffer.progress == -1)	offerState = eOfferState.NoActivatedYet;
+			else offerState = eOfferState.InProgress;
 		}
 		else
-			eS = eOfferState.NoWIFI;
+			offerState = eOfferState.NoWIFI;
 		
 		if(!offerEnabled[1])
 		{
@@ -124,11 +124,11 @@ public class SpecialOffersGUI : WindowGUI
 			largeOfferInfoStr += "\n" + Constants.COLORCODES[2] + "COMPLETE " + remainingMissions + " MISSIONS TO ACTIVATE</color>";
 			largeOfferInfoStr += "\n" + SpecialOfferManager.getSpecialOfferDurationStr(largeOffer);
 			
-			setDealBtns(largeOffer, eS);
+			setDealBtns(largeOffer, offerState);
 		}
 		else
 		{	
-			setDealBtns(largeOffer, eS);
+			setDealBtns(largeOffer, offerState);
 			largeOfferInfoStr += "\n" + SpecialOfferManager.getSpecialOfferDurationStr(largeOffer);
 		}
 		
