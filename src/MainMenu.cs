@@ -255,22 +255,22 @@ public class MainMenu : WindowGUI
 		GUI2D.Instance.CreateConfirmPopup();
 		GUI2D.Instance.ConfirmPopUp.setTitle("EXIT");
 		GUI2D.Instance.ConfirmPopUp.setDesc("ARE YOU SURE YOU WANT TO EXIT FROM THE GAME?");
-		GUI2D.Instance.ConfirmPopUp.declineDelegate+=onExitDefused;
+		GUI2D.Instance.ConfirmPopUp.declineDelegate+=onExitRefused;
 		GUI2D.Instance.ConfirmPopUp.acceptDelegate+=onExitOk;
 	}
 	
 	/// <summary>
 	/// Unsubscribes both handlers so a later confirm popup can't call them.
 	/// </summary>
-	public void onExitDefused()
+	public void onExitRefused()
 	{
-		GUI2D.Instance.ConfirmPopUp.declineDelegate-=onExitDefused;
+		GUI2D.Instance.ConfirmPopUp.declineDelegate-=onExitRefused;
 		GUI2D.Instance.ConfirmPopUp.acceptDelegate-=onExitOk;
 	}
 	
 	public void onExitOk()
 	{
-		onExitDefused();
+		onExitRefused();
 		User.Instance.saveData();
 		Application.Quit();
 	}
