@@ -508,7 +508,7 @@ public class GUI2D : MonoBehaviour
 	public void ShowDailyBonus()
 	{
 		CloseDailyBonus();
-        dailyBonus = Instantiate(p_DailyBonus as DailyBonusGUI);
+        dailyBonus = Instantiate(p_DailyBonus);
 		dailyBonus.transform.SetParent(canvas.transform, false);
 		dailyBonus.transform.localPosition = Vector3.zero;
 		dailyBonus.transform.localScale = Vector3.one;

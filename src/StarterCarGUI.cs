@@ -44,7 +44,7 @@ public class StarterCarGUI : WindowGUI
 		int catID = VehicleParams.getVehicleCategory((PlayerVehicle.eVehicle) vID);
 		// Only the first bonus of the car's category is shown, with its class perk value as the
 		// multiplier.
-		int perkMultiplier = (int)VehicleParams.getClassPerkVal((ePerks)GameBalance.carCategoryBonuses[catID][0]);
+		int perkMultiplier = VehicleParams.getClassPerkVal((ePerks)GameBalance.carCategoryBonuses[catID][0]);
 		
 		carStatsLbl[1].text = VehicleParams.carClassNames[catID];
 		carStatsLbl[2].text = VehicleParams.getPerkStr((ePerks)(GameBalance.carCategoryBonuses[catID][0]), perkMultiplier);
