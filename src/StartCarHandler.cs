@@ -76,9 +76,8 @@ public class StartCarHandler : MonoBehaviour
 		GUI2D.Instance.StarterCarGUI.CarHandler = this;
 
 	    GUI2D.Instance.CreateLoading(false);
-		float wTime = 1.0F;
 
-		yield return new WaitForSeconds(wTime);
+		yield return new WaitForSeconds(1.0F);
 
 		SoundManager.Instance.PlayMusic(SoundManager.eSoundClip2D.fx_Menu, SoundManager.MusicVolume, -1, 1.0f);
 		GUI2D.Instance.DestroyLoading(true);
