@@ -30,8 +30,8 @@ public class TopInfoPanel : MonoBehaviour
 		// but lastCash keeps the raw value.
 		if(lastCash != User.Instance.Cash)
 		{
-			int c = Mathf.Clamp(User.Instance.Cash, 0, 9999999);
-			cashLbl.text = "X " + c;
+			int shownCash = Mathf.Clamp(User.Instance.Cash, 0, 9999999);
+			cashLbl.text = "X " + shownCash;
 			lastCash = User.Instance.Cash;
 		}
 	}
