@@ -888,7 +888,7 @@ public class CustomizationGUI : WindowGUI
                         // getLastSelectedItem reads lastSelectedCard.ItemID to exclude it, so it
                         // has to run before lastSelectedCard is cleared a few lines below.
                         this.lastSelectedCard.updateSelection(false);
-                        card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, 0);
+                        card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, (int)Constants.eVehicleAttachItems.REGULAR_PJ);
                         this.remFromSelectedItems((int)this.category, this.lastSelectedCard.ItemID);
                         if (card != null)
                         {
@@ -1042,7 +1042,7 @@ public class CustomizationGUI : WindowGUI
             {
                 case eVehicleItemType.PaintJobs:
                     {
-                        CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, 0);
+                        CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, (int)Constants.eVehicleAttachItems.REGULAR_PJ);
                         Game.Instance.changeMenuCarColor(card.ItemID, this.vehID);
                         User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
                         // Records the fallback so the second pass does not overwrite its status
