@@ -1030,7 +1030,7 @@ public class CustomizationGUI : WindowGUI
         int cItemCount = this.selectedItems.Count;
         bool changed = false;
 
-        List<CustomizationGUI.sMiniItemInfo> secureCarryOnList = new List<CustomizationGUI.sMiniItemInfo>();
+        List<CustomizationGUI.sMiniItemInfo> writtenFallbacks = new List<CustomizationGUI.sMiniItemInfo>();
         for (int i = 0; i < cItemCount; ++i)
         {
             if (this.selectedItems[i].isUnlocked || !this.selectedItems[i].isOn)
@@ -1047,7 +1047,7 @@ public class CustomizationGUI : WindowGUI
                         User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
                         // Records the fallback so the second pass does not overwrite its status
                         // with the entry's own on or off value.
-                        secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
+                        writtenFallbacks.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
                         break;
                     }
                 case eVehicleItemType.Rims:
@@ -1055,7 +1055,7 @@ public class CustomizationGUI : WindowGUI
                         CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.Rims, VehicleParams.getVehicleDefaultRims(this.vehID));
                         Game.Instance.changeMenuCarRim(card.ItemID, this.vehID);
                         User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
-                        secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
+                        writtenFallbacks.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
                         break;
                     }
                 case eVehicleItemType.Custom:
@@ -1066,7 +1066,7 @@ public class CustomizationGUI : WindowGUI
                         {
                             itemID = card.ItemID;
                             slot = this.selectedItems[i].slot;
-                            secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(itemID, this.selectedItems[i].type));
+                            writtenFallbacks.Add(new CustomizationGUI.sMiniItemInfo(itemID, this.selectedItems[i].type));
                         }
 
                         if (itemID != -1)
@@ -1095,9 +1095,9 @@ public class CustomizationGUI : WindowGUI
             }
             
             bool next = false;
-            for (int j = 0; j < secureCarryOnList.Count; ++j)
+            for (int j = 0; j < writtenFallbacks.Count; ++j)
             {
-                if (secureCarryOnList[j].item == this.selectedItems[i].itemID && secureCarryOnList[j].type == this.selectedItems[i].type)
+                if (writtenFallbacks[j].item == this.selectedItems[i].itemID && writtenFallbacks[j].type == this.selectedItems[i].type)
                 {
                     next = true;
                     break;
