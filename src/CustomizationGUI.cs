@@ -150,7 +150,7 @@ public class CustomizationGUI : WindowGUI
             
         }
 
-        List<VehicleItemData> attachedItems = User.Instance.getVehicleItems(this.vehID, 1);
+        List<VehicleItemData> attachedItems = User.Instance.getVehicleItems(this.vehID, (int)Constants.eVehicleItemAttach.ATTACH);
         for (int i = 0, l = attachedItems.Count; i < l; ++i)
         {
             this.lastAttachedItems.Add(new ShopItemInfo(attachedItems[i].type,
@@ -437,7 +437,7 @@ public class CustomizationGUI : WindowGUI
                 {
                     if (actSelectedItem == -1)
                     {
-                        actPJIsSelected = (unlockedPaints[i].isAttached == 1);
+                        actPJIsSelected = (unlockedPaints[i].isAttached == (int)Constants.eVehicleItemAttach.ATTACH);
                     }
                     isUnlocked = true;
                     break;
@@ -552,7 +552,7 @@ public class CustomizationGUI : WindowGUI
                 {
                     if (actSelectedItem == -1)
                     {
-                        actRimIsSelected = (unlockedRims[j].isAttached == 1);
+                        actRimIsSelected = (unlockedRims[j].isAttached == (int)Constants.eVehicleItemAttach.ATTACH);
                     }
                     isUnlocked = true;
                     break;
@@ -888,7 +888,7 @@ public class CustomizationGUI : WindowGUI
                         // getLastSelectedItem reads lastSelectedCard.ItemID to exclude it, so it
                         // has to run before lastSelectedCard is cleared a few lines below.
                         this.lastSelectedCard.updateSelection(false);
-                        card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, 0);
+                        card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, (int)Constants.eVehicleAttachItems.REGULAR_PJ);
                         this.remFromSelectedItems((int)this.category, this.lastSelectedCard.ItemID);
                         if (card != null)
                         {
@@ -1030,7 +1030,7 @@ public class CustomizationGUI : WindowGUI
         int cItemCount = this.selectedItems.Count;
         bool changed = false;
 
-        List<CustomizationGUI.sMiniItemInfo> secureCarryOnList = new List<CustomizationGUI.sMiniItemInfo>();
+        List<CustomizationGUI.sMiniItemInfo> writtenFallbacks = new List<CustomizationGUI.sMiniItemInfo>();
         for (int i = 0; i < cItemCount; ++i)
         {
             if (this.selectedItems[i].isUnlocked || !this.selectedItems[i].isOn)
@@ -1042,20 +1042,20 @@ public class CustomizationGUI : WindowGUI
             {
                 case eVehicleItemType.PaintJobs:
                     {
-                        CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, 0);
+                        CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.PaintJobs, (int)Constants.eVehicleAttachItems.REGULAR_PJ);
                         Game.Instance.changeMenuCarColor(card.ItemID, this.vehID);
-                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, 1);
+                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
                         // Records the fallback so the second pass does not overwrite its status
                         // with the entry's own on or off value.
-                        secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
+                        writtenFallbacks.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
                         break;
                     }
                 case eVehicleItemType.Rims:
                     {
                         CustomItemCard card = this.getLastSelectedItem(eVehicleItemType.Rims, VehicleParams.getVehicleDefaultRims(this.vehID));
                         Game.Instance.changeMenuCarRim(card.ItemID, this.vehID);
-                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, 1);
-                        secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
+                        User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, card.ItemID, (int)Constants.eVehicleItemAttach.ATTACH);
+                        writtenFallbacks.Add(new CustomizationGUI.sMiniItemInfo(card.ItemID, this.selectedItems[i].type));
                         break;
                     }
                 case eVehicleItemType.Custom:
@@ -1066,7 +1066,7 @@ public class CustomizationGUI : WindowGUI
                         {
                             itemID = card.ItemID;
                             slot = this.selectedItems[i].slot;
-                            secureCarryOnList.Add(new CustomizationGUI.sMiniItemInfo(itemID, this.selectedItems[i].type));
+                            writtenFallbacks.Add(new CustomizationGUI.sMiniItemInfo(itemID, this.selectedItems[i].type));
                         }
 
                         if (itemID != -1)
@@ -1079,7 +1079,7 @@ public class CustomizationGUI : WindowGUI
                         {
                             ItemCarData iData = CustomizationManager.CUMManager.getItemData(this.selectedItems[i].slot, this.selectedItems[i].itemID, this.vehID);
                             Game.Instance.changeMenuCarCustomItem(this.vehID, this.selectedItems[i].slot, iData, false);
-                            User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 0);
+                            User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, (int)Constants.eVehicleItemAttach.DETACH);
                         }
 
                         break;
@@ -1095,9 +1095,9 @@ public class CustomizationGUI : WindowGUI
             }
             
             bool next = false;
-            for (int j = 0; j < secureCarryOnList.Count; ++j)
+            for (int j = 0; j < writtenFallbacks.Count; ++j)
             {
-                if (secureCarryOnList[j].item == this.selectedItems[i].itemID && secureCarryOnList[j].type == this.selectedItems[i].type)
+                if (writtenFallbacks[j].item == this.selectedItems[i].itemID && writtenFallbacks[j].type == this.selectedItems[i].type)
                 {
                     next = true;
                     break;
@@ -1117,12 +1117,12 @@ public class CustomizationGUI : WindowGUI
                 }
                 else
                 {
-                    User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 1);
+                    User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, (int)Constants.eVehicleItemAttach.ATTACH);
                 }
             }
             else
             {
-                User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, 0);
+                User.Instance.updateVehicleItemStatus(this.vehID, this.selectedItems[i].type, this.selectedItems[i].itemID, (int)Constants.eVehicleItemAttach.DETACH);
             }
 
             // Once a change is found, only the comparison is skipped; the status writes above
